@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Spine;
-using Spine.Unity;
 using UnityEngine.SceneManagement;
 
 public class UI_startAnimation : MonoBehaviour {
