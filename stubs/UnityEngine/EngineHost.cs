@@ -111,9 +111,11 @@ namespace UnityEngine
             pointerWasDown = Input.held;
         }
 
-        /// <summary>Clears the whole engine between runs: objects, scenes, prefabs, saved data and time.</summary>
+        /// <summary>Clears the whole engine between runs: objects (gone without messages), scenes, prefabs, saved data and time.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in world.Concat(prefabs.Values))
+                foreach (Transform t in Tree(go.transform)) { t.gameObject.destroyed = true; foreach (Component c in t.gameObject.components) c.destroyed = true; }
             world.Clear(); destroyQueue.Clear(); coroutines.Clear(); touching.Clear();
             scenes.Clear(); prefabs.Clear(); BuildScenes.Clear(); Logs.Clear();
             PlayerPrefs.values.Clear();

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Base of the tests: a fresh engine and fresh game singletons for each test, and the scene objects
+/// a script looks up, built in code as the engine builds them when it loads a scene.
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        EngineHost.Reset();
+        foreach (Type t in typeof(GameData).Assembly.GetTypes())
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType == t || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+                    f.SetValue(null, null);
+    }
+
+    /// <summary>The object at path under parent (or a root), made with a RectTransform where missing.</summary>
+    protected static GameObject Node(Transform parent, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            Transform found = parent == null ? null : parent.Find(part);
+            if (found == null)
+            {
+                var go = new GameObject(part);
+                go.AddComponent<RectTransform>();
+                if (parent != null) go.transform.SetParent(parent, false);
+                found = go.transform;
+            }
+            parent = found;
+        }
+        return parent.gameObject;
+    }
+
+    protected static T Add<T>(Transform parent, string path) where T : Component, new()
+    {
+        return Node(parent, path).AddComponent<T>();
+    }
+
+    /// <summary>Presses at from, moves to to over a few frames and lets go, as a finger does.</summary>
+    protected static void Drag(Vector3 from, Vector3 to)
+    {
+        EngineHost.SetPointer(from, true);
+        EngineHost.Step();
+        for (int i = 1; i <= 4; i++)
+        {
+            EngineHost.SetPointer(from + (to - from) * (i / 4f), true);
+            EngineHost.Step();
+        }
+        EngineHost.SetPointer(to, false);
+        EngineHost.Step();
+    }
+
+    protected static bool Logged(string line) { return EngineHost.Logs.Contains(line); }
+}
