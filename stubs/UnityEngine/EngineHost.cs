@@ -291,6 +291,7 @@ namespace UnityEngine
                     object v = f.GetValue(o);
                     Object mapped;
                     if (v is Object && map.TryGetValue((Object)v, out mapped)) f.SetValue(o, mapped);
+                    else if (v is Events.UnityEvent) f.SetValue(o, ((Events.UnityEvent)v).Copy());
                     else if (v is IList && !(v is Array && !typeof(Object).IsAssignableFrom(v.GetType().GetElementType())) && IsObjectList(v))
                     {
                         IList list = v is Array ? (IList)((Array)v).Clone() : (IList)Activator.CreateInstance(v.GetType(), v);

@@ -12,10 +12,18 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+
+        /// <summary>An event of its own for a copied object, with the listeners wired so far.</summary>
+        internal UnityEvent Copy()
+        {
+            var copy = (UnityEvent)MemberwiseClone();
+            copy.listeners = new List<UnityAction>(listeners);
+            return copy;
+        }
     }
 }
 
