@@ -16,6 +16,9 @@ public abstract class GameTest
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType == t || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
                     f.SetValue(null, null);
+        AdAdapter.TestReset();
+        IapAdapter.TestReset();
+        AnalyAdapter.TestReset();
     }
 
     /// <summary>The object at path under parent (or a root), made with a RectTransform where missing.</summary>
