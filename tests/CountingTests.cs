@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The counting games 1 to 50: a round from Start to "FruitCut" with the pointer, and wrong drops sent back.</summary>
+public class CountingTests : GameTest
+{
+    static readonly Color Dim = new Color(1, 1, 1, 0.5f);
+
+    /// <summary>Canvas, EventSystem, the chosen dragon's prefab for the scene, effects and the game's number.</summary>
+    static Transform Scene(string scene, int number)
+    {
+        GameData.instance.SetGameNumber(number);
+        GameData.instance.SetDrgonName("Rex");
+        EngineHost.RegisterPrefab("drgonPrefab/" + scene + "/Rex", () =>
+        {
+            GameObject d = Node(null, "Rex");
+            Add<Bones2D.Armature>(d.transform, "Animation");
+            Node(d.transform, "mouth").transform.localPosition = new Vector3(0, 100, 0);
+            return d;
+        });
+        foreach (string p in new[] { "Particle/Prefab/boomstar", "Particle/Prefab/Sparkleyellow", "Particle/Prefab/smallboomstar", "UIPrefab/moveTip" })
+            EngineHost.RegisterPrefab(p, () => Node(null, p.Substring(p.LastIndexOf('/') + 1)));
+        Node(null, "EventSystem");
+        Transform canvas = Node(null, "Canvas").transform;
+        canvas.localScale = new Vector3(0.01f, 0.01f, 1);
+        return canvas;
+    }
+
+    static Image Img(Transform parent, string path, float x = 0, float y = 0, string sprite = null)
+    {
+        Image img = Add<Image>(parent, path);
+        img.transform.localPosition = new Vector3(x, y, 0);
+        if (sprite != null) img.sprite = Resources.Load<Sprite>("art/" + sprite);
+        return img;
+    }
+
+    /// <summary>A draggable item: tagged "Drag", with a box collider of its size.</summary>
+    static Image Item(Transform parent, string path, float x, float y, string sprite, bool on = true)
+    {
+        Image img = Img(parent, path, x, y, sprite);
+        img.gameObject.tag = "Drag";
+        BoxCollider2D box = img.gameObject.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(100, 100);
+        box.enabled = on;
+        return img;
+    }
+
+    static void Anims(Transform parent, params string[] paths)
+    {
+        foreach (string p in paths) Add<DOTweenAnimation>(parent, p);
+    }
+
+    static void Begin(string scene, Action build, float seconds)
+    {
+        EngineHost.RegisterScene(scene, build);
+        EngineHost.LoadScene(scene);
+        EngineHost.Run(seconds);
+    }
+
+    static int Wrongs() { return EngineHost.Logs.Count(l => l == "sound: wrong1" || l == "sound: wrong2"); }
+
+    static void AssertSentBack(Transform item, Transform parent, Vector3 local)
+    {
+        Assert.Equal(1, Wrongs());
+        Assert.Same(parent, item.parent);
+        Assert.Equal(local, item.localPosition);
+    }
+
+    static void AssertFruitCut()
+    {
+        Assert.Equal("FruitCut", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Wrongs());
+    }
+
+    // learnTen: fruit from the shelf into the cart's outlines.
+    static readonly string[] TenFruits = { "apple", "banana", "strawberry", "kiwi", "grape", "orange", "cherry", "mango", "blueberry", "peach" };
+    Transform ten, tenCart;
+
+    void BuildTen(int number)
+    {
+        EngineHost.RegisterPrefab("GamePrefab/learn10/" + number, () =>
+        {
+            GameObject g = Img(null, "outlines", 0, 100).gameObject;
+            for (int i = 0; i < number; i++) Img(g.transform, "o" + i, (i - number / 2f) * 150).color = Dim;
+            return g;
+        });
+        Transform canvas = Scene("learnTen", number);
+        var game = Add<learntengameC>(canvas, "game");
+        ten = game.transform;
+        Img(ten, "demand"); Img(ten, "demand/pp"); Add<Text>(ten, "demand/txt_num");
+        for (int i = 1; i <= 10; i++) { Img(ten, "allfruit/" + i, (i - 5.5f) * 120, -300); Item(ten, "allfruit/" + i + "/fruit", 0, 0, TenFruits[i - 1]); }
+        game.drgonTrans = Node(ten, "dragon").transform;
+        game.drgonTrans.localPosition = new Vector3(-1400, 0, 0);
+        Node(game.drgonTrans, "main"); Node(game.drgonTrans, "shoppingcar");
+        game.carTrans = tenCart = Node(game.drgonTrans, "car").transform;
+        tenCart.localPosition = new Vector3(300, 0, 0);
+        Node(tenCart, "main");
+        Anims(tenCart, "wheel1", "wheel2");
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(10)]
+    public void TenFillsTheCartAndLoadsFruitCut(int number)
+    {
+        Begin("learnTen", () => BuildTen(number), 3);
+        Assert.Equal(number.ToString(), ten.Find("demand/txt_num").GetComponent<Text>().text);
+        Assert.NotNull(ten.Find("dragon/main/drgon/Animation"));
+        Assert.Equal(1, PlayerPrefs.GetInt("learnTenTip"));
+        Transform fruit = ten.Find("allfruit/" + number + "/fruit");
+        Transform[] outlines = tenCart.Find("main/maingame").Cast<Transform>().ToArray();
+        Assert.Equal(number, outlines.Length);
+        foreach (Transform o in outlines)
+        {
+            Drag(fruit.position, o.position);
+            EngineHost.Run(1);
+            Assert.Equal(Color.white, o.GetComponent<Image>().color);
+        }
+        Assert.Contains("sound: " + NumberNameM.instance.TurnNumToStr(number), EngineHost.Logs);
+        EngineHost.Run(4.5f);
+        AssertFruitCut();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TenSendsBackAWrongFruitOrAFarDrop(bool far)
+    {
+        Begin("learnTen", () => BuildTen(3), 3);
+        Transform fruit = ten.Find("allfruit/" + (far ? 3 : 4) + "/fruit"), slot = fruit.parent;
+        Transform outline = tenCart.Find("main/maingame").GetChild(0);
+        Drag(fruit.position, outline.position + (far ? new Vector3(0, 2.5f, 0) : Vector3.zero));
+        EngineHost.Run(1);
+        AssertSentBack(fruit, slot, Vector3.zero);
+        Assert.Equal(Dim, outline.GetComponent<Image>().color);
+    }
+}
