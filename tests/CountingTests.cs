@@ -139,4 +139,59 @@ public class CountingTests : GameTest
         AssertSentBack(fruit, slot, Vector3.zero);
         Assert.Equal(Dim, outline.GetComponent<Image>().color);
     }
+
+    // learnTwenty: coins from the purse into the machine, then the food to the dragon's mouth.
+    Transform twenty, machine;
+
+    void BuildTwenty(int number)
+    {
+        var game = Add<learnTwentyC>(Scene("learnTwenty", number), "game");
+        twenty = game.transform;
+        Img(twenty, "demand"); Img(twenty, "demand/main"); Img(twenty, "demand/pp"); Img(twenty, "bg");
+        Item(twenty, "light/main", 0, 200, null, false);
+        twenty.Find("light").gameObject.SetActive(false);
+        Image purse = Item(twenty, "purse", -400, -250, null, false);
+        purse.gameObject.tag = "Untagged";
+        Img(purse.transform, "coin").gameObject.SetActive(false);
+        game.drgonTrans = Node(twenty, "dragon").transform;
+        game.machineTrans = machine = Node(twenty, "machine").transform;
+        machine.localPosition = new Vector3(400, 0, 0);
+        Add<Text>(machine, "txt_price");
+        for (int i = 1; i <= 20; i++) { Img(machine, "mask/open/" + i, 0, -20 * i).color = Dim; machine.Find("mask/open/" + i).gameObject.SetActive(false); }
+    }
+
+    [Theory]
+    [InlineData(11)]
+    [InlineData(20)]
+    public void TwentyPaysTheCoinsFeedsTheDragonAndLoadsFruitCut(int number)
+    {
+        Begin("learnTwenty", () => BuildTwenty(number), 5.5f);
+        Assert.Equal(number.ToString(), machine.Find("txt_price").GetComponent<Text>().text);
+        Assert.Equal(1, PlayerPrefs.GetInt("learnTwentyTip"));
+        Transform purse = twenty.Find("purse"), open = machine.Find("mask/open");
+        for (int i = 1; i <= number; i++)
+        {
+            Drag(purse.position, open.position);
+            EngineHost.Run(1);
+            Assert.Equal(Color.white, open.Find(i.ToString()).GetComponent<Image>().color);
+        }
+        Assert.False(machine.Find("mask/open/" + (number + 1)) is Transform t && t.gameObject.activeSelf);
+        EngineHost.Run(2.5f);
+        Transform food = twenty.Find("light/main");
+        Drag(food.position, twenty.Find("dragon/drgon/mouth").position);
+        EngineHost.Run(5);
+        AssertFruitCut();
+    }
+
+    [Fact]
+    public void TwentySendsBackACoinDroppedAwayFromTheMachine()
+    {
+        Begin("learnTwenty", () => BuildTwenty(12), 5.5f);
+        Transform purse = twenty.Find("purse"), coin = purse.Find("coin");
+        Drag(purse.position, purse.position + new Vector3(0, 3, 0));
+        EngineHost.Run(1);
+        AssertSentBack(coin, purse, Vector3.zero);
+        Assert.False(coin.gameObject.activeSelf);
+        Assert.Equal(Dim, machine.Find("mask/open/1").GetComponent<Image>().color);
+    }
 }
