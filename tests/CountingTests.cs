@@ -194,4 +194,63 @@ public class CountingTests : GameTest
         Assert.False(coin.gameObject.activeSelf);
         Assert.Equal(Dim, machine.Find("mask/open/1").GetComponent<Image>().color);
     }
+
+    // learnThirty and learnfifty: pieces dropped on the train's wagon whose "main" sprite has the same name.
+    Transform train, choose;
+
+    Transform Shown() { return choose.Cast<Transform>().First(c => c.gameObject.activeSelf && c.GetComponent<BoxCollider2D>().enabled); }
+
+    Transform Wagon(Transform piece, bool same = true)
+    {
+        string name = piece.GetComponent<Image>().sprite.name;
+        return train.Cast<Transform>().First(w => w.Find("main") != null && (w.Find("main").GetComponent<Image>().sprite.name == name) == same);
+    }
+
+    void BuildThirty(int number)
+    {
+        var game = Add<learnthirtyC>(Scene("learnThirty", number), "game");
+        Img(game.transform, "house/door");
+        game.trainTrans = train = Node(game.transform, "train").transform;
+        train.localPosition = new Vector3(-1400, 100, 0);
+        for (int i = 1; i <= 3; i++) { Img(train, i.ToString(), (i - 2) * 300); Img(train, i + "/main"); Img(train, "bg/" + i, 0, 0, "10y"); Img(train, "bg/" + i + "/main", 0, 0, "10d"); }
+        Img(train, "demand"); Img(train, "demand/pp"); Add<Text>(train, "demand/txt_num"); Node(train, "smoke");
+        Anims(train, "wheel1");
+        game.chooseUI = choose = Node(game.transform, "choose").transform;
+        choose.localPosition = new Vector3(0, -300, 0);
+        for (int i = 1; i <= 3; i++) Item(choose, i.ToString(), 0, 0, null, false).gameObject.SetActive(false);
+    }
+
+    [Theory]
+    [InlineData(21)]
+    [InlineData(30)]
+    public void ThirtyLoadsTheTrainAndLoadsFruitCut(int number)
+    {
+        Begin("learnThirty", () => BuildThirty(number), 5);
+        Assert.Equal(number.ToString(), train.Find("demand/txt_num").GetComponent<Text>().text);
+        Assert.Equal(1, PlayerPrefs.GetInt("learnThirtyTip"));
+        for (int i = 0; i < 3; i++)
+        {
+            Transform card = Shown(), wagon = Wagon(card);
+            Drag(card.position, wagon.position);
+            EngineHost.Run(2);
+            Assert.False(card.gameObject.activeSelf);
+            Assert.Equal(1, wagon.Find("main").GetComponent<Image>().color.a);
+        }
+        Assert.Contains("sound: " + NumberNameM.instance.TurnNumToStr(number - 20), EngineHost.Logs);
+        EngineHost.Run(3.5f);
+        AssertFruitCut();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ThirtySendsBackACardOnAnotherWagonOrFar(bool far)
+    {
+        Begin("learnThirty", () => BuildThirty(25), 5);
+        Transform card = Shown();
+        Vector3 at = card.localPosition;
+        Drag(card.position, far ? Wagon(card).position + new Vector3(0, 1.5f, 0) : Wagon(card, false).position);
+        EngineHost.Run(1);
+        AssertSentBack(card, choose, at);
+    }
 }
