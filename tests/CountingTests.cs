@@ -253,4 +253,62 @@ public class CountingTests : GameTest
         EngineHost.Run(1);
         AssertSentBack(card, choose, at);
     }
+
+    // learnFourty: cards from the dragon's cart onto the desk card of the same snack.
+    Transform desk, cart;
+
+    Transform Desk(Transform card, bool same = true)
+    {
+        string name = card.GetComponent<Image>().sprite.name;
+        return desk.Cast<Transform>().First(d => (d.Find("main").GetComponent<Image>().sprite.name == name) == same);
+    }
+
+    void BuildFourty(int number)
+    {
+        var game = Add<learnfourtyC>(Scene("learnFourty", number), "game");
+        Add<Text>(game.transform, "demand/txt");
+        game.deskTrans = desk = Node(game.transform, "desk").transform;
+        desk.localPosition = new Vector3(0, -250, 0);
+        for (int i = 1; i <= 4; i++) { Img(desk, i.ToString(), (i - 2.5f) * 300); Img(desk, i + "/main").gameObject.SetActive(false); }
+        game.drgonTrans = Node(game.transform, "dragon").transform;
+        game.drgonTrans.localPosition = new Vector3(-1300, 100, 0);
+        Node(game.drgonTrans, "drgon");
+        game.carTrans = cart = Node(game.drgonTrans, "car").transform;
+        cart.localPosition = new Vector3(300, 0, 0);
+        for (int i = 1; i <= 4; i++) Item(cart, "main/" + i, 0, 0, null).gameObject.SetActive(false);
+    }
+
+    [Theory]
+    [InlineData(31)]
+    [InlineData(40)]
+    public void FourtyMatchesTheFourCardsAndLoadsFruitCut(int number)
+    {
+        Begin("learnFourty", () => BuildFourty(number), 3.5f);
+        Assert.Equal(number.ToString(), desk.parent.Find("demand/txt").GetComponent<Text>().text);
+        Assert.Equal(1, PlayerPrefs.GetInt("learnFourtyTip"));
+        for (int i = 0; i < 4; i++)
+        {
+            Transform card = cart.Find("main").Cast<Transform>().Single(c => c.gameObject.activeSelf), target = Desk(card);
+            Drag(card.position, target.position);
+            EngineHost.Run(1.5f);
+            Assert.True(target.Find("main").gameObject.activeSelf);
+            Assert.False(card.gameObject.activeSelf);
+            EngineHost.Run(i < 3 ? 6 : 2.5f);
+        }
+        Assert.Contains("sound: " + NumberNameM.instance.TurnNumToStr(number - 30), EngineHost.Logs);
+        AssertFruitCut();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void FourtySendsBackACardOnAnotherDeskCardOrFar(bool far)
+    {
+        Begin("learnFourty", () => BuildFourty(35), 3.5f);
+        Transform card = cart.Find("main/4");
+        Drag(card.position, far ? Desk(card).position + new Vector3(0, 2, 0) : Desk(card, false).position);
+        EngineHost.Run(1);
+        AssertSentBack(card, cart.Find("main"), Vector3.zero);
+        Assert.DoesNotContain(desk.Cast<Transform>(), d => d.Find("main").gameObject.activeSelf);
+    }
 }
