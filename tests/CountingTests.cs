@@ -212,7 +212,7 @@ public class CountingTests : GameTest
         Img(game.transform, "house/door");
         game.trainTrans = train = Node(game.transform, "train").transform;
         train.localPosition = new Vector3(-1400, 100, 0);
-        for (int i = 1; i <= 3; i++) { Img(train, i.ToString(), (i - 2) * 300); Img(train, i + "/main"); Img(train, "bg/" + i, 0, 0, "10y"); Img(train, "bg/" + i + "/main", 0, 0, "10d"); }
+        for (int i = 1; i <= 3; i++) { Img(train, i.ToString(), (i - 2) * 300); Img(train, i + "/main").color = new Color(1, 1, 1, 0); Img(train, "bg/" + i, 0, 0, "10y"); Img(train, "bg/" + i + "/main", 0, 0, "10d"); }
         Img(train, "demand"); Img(train, "demand/pp"); Add<Text>(train, "demand/txt_num"); Node(train, "smoke");
         Anims(train, "wheel1");
         game.chooseUI = choose = Node(game.transform, "choose").transform;
@@ -252,6 +252,7 @@ public class CountingTests : GameTest
         Drag(card.position, far ? Wagon(card).position + new Vector3(0, 1.5f, 0) : Wagon(card, false).position);
         EngineHost.Run(1);
         AssertSentBack(card, choose, at);
+        Assert.All(train.Cast<Transform>().Where(w => w.Find("main") != null), w => Assert.Equal(0, w.Find("main").GetComponent<Image>().color.a));
     }
 
     // learnFourty: cards from the dragon's cart onto the desk card of the same snack.
@@ -310,5 +311,58 @@ public class CountingTests : GameTest
         EngineHost.Run(1);
         AssertSentBack(card, cart.Find("main"), Vector3.zero);
         Assert.DoesNotContain(desk.Cast<Transform>(), d => d.Find("main").gameObject.activeSelf);
+    }
+
+    void BuildFifty(int number)
+    {
+        var game = Add<learnfiftyC>(Scene("learnfifty", number), "game");
+        game.trainTrans = train = Node(game.transform, "train").transform;
+        train.localPosition = new Vector3(-1450, 100, 0);
+        Node(train, "drgon");
+        for (int i = 1; i <= 5; i++)
+        {
+            Img(train, i.ToString(), (i - 3) * 300); Img(train, i + "/main").gameObject.SetActive(false);
+            Img(train, "bg/" + i); Img(train, "bg/" + i + "/main");
+            Anims(train, "allwheel/wheel" + i);
+        }
+        Img(train, "demand"); Img(train, "demand/pp"); Add<Text>(train, "demand/txt_num"); Node(train, "smoke");
+        game.chooseUI = choose = Node(game.transform, "choose").transform;
+        choose.localPosition = new Vector3(0, -300, 0);
+        for (int i = 1; i <= 5; i++) { Item(choose, i.ToString(), (i - 3) * 250, 0, null); Img(choose, i + "/main"); }
+    }
+
+    [Theory]
+    [InlineData(41)]
+    [InlineData(50)]
+    public void FiftyFillsTheFiveWagonsAndLoadsFruitCut(int number)
+    {
+        Begin("learnfifty", () => BuildFifty(number), 4);
+        Assert.Equal(number.ToString(), train.Find("demand/txt_num").GetComponent<Text>().text);
+        Assert.NotNull(train.Find("drgon/drgon/Animation"));
+        Assert.Equal(1, PlayerPrefs.GetInt("learnFiftyTip"));
+        foreach (Transform piece in choose.Cast<Transform>().ToArray())
+        {
+            Transform wagon = Wagon(piece);
+            Drag(piece.position, wagon.position);
+            EngineHost.Run(2.5f);
+            Assert.True(wagon.Find("main").gameObject.activeSelf);
+            Assert.False(piece.gameObject.activeSelf);
+        }
+        Assert.Contains("sound: " + NumberNameM.instance.TurnNumToStr(number - 40), EngineHost.Logs);
+        EngineHost.Run(3.5f);
+        AssertFruitCut();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void FiftySendsBackAPieceOnAnotherWagonOrFar(bool far)
+    {
+        Begin("learnfifty", () => BuildFifty(45), 4);
+        Transform piece = choose.Find("2");
+        Drag(piece.position, far ? Wagon(piece).position + new Vector3(0, 2, 0) : Wagon(piece, false).position);
+        EngineHost.Run(2.5f);
+        AssertSentBack(piece, choose, new Vector3(-250, 0, 0));
+        Assert.DoesNotContain(train.Cast<Transform>(), w => w.Find("main") is Transform m && m.gameObject.activeSelf);
     }
 }
