@@ -237,10 +237,13 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
                 return;
             }
-            foreach (Transform t in Tree(go.transform).Reverse())
-            {
+            // Every OnDestroy runs while the whole hierarchy is still there, as in the engine.
+            var tree = Tree(go.transform).Reverse().ToList();
+            foreach (Transform t in tree)
                 foreach (Component c in t.gameObject.components.ToArray())
                     if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Call(c, "OnDestroy", new object[0]);
+            foreach (Transform t in tree)
+            {
                 foreach (Component c in t.gameObject.components) c.destroyed = true;
                 t.gameObject.destroyed = true;
                 world.Remove(t.gameObject);
