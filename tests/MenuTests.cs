@@ -125,6 +125,8 @@ public class MenuTests : GameTest
 
     [Theory]
     [InlineData("", "Start")]
+    [InlineData("Rex", "choosegame")]
+    [InlineData("Coco", "choosegame")]
     [InlineData("Nick", "choosegame")]
     public void LoadButtonReplaysSavedDragonAndDoesNothingWithNone(string saved, string scene)
     {
@@ -134,6 +136,7 @@ public class MenuTests : GameTest
         Assert.Equal(saved == "", ui.EventTrans.gameObject.activeSelf);
         EngineHost.Run(2.7f);
         Assert.Equal(scene, Scene());
+        Assert.Equal(saved, GameData.instance.GetDrgonName());
     }
 
     [Fact]
