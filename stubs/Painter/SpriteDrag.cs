@@ -1,8 +1,10 @@
 // Stand-in for the painting toolkit's SpriteDrag: a press of the pointer over this object's collider
 // starts a drag, the object then follows the pointer (keeping the offset where it was taken) until
-// release. BackPosition ends any drag and moves the object back to the cached position over
-// backTime seconds, then raises OnTweenBackAction.
+// release. BackPosition ends any drag and tweens the object back to the cached position over
+// backTime seconds (DOTween's DOMove), then raises OnTweenBackAction; a call while on the way
+// back changes nothing.
 using System;
+using DG.Tweening;
 using UnityEngine;
 
 public class SpriteDrag : MonoBehaviour
@@ -16,8 +18,6 @@ public class SpriteDrag : MonoBehaviour
     Vector3 offset;
     bool dragging;
     bool tweening;
-    Vector3 tweenFrom;
-    float tweenTime;
 
     void Awake()
     {
@@ -32,24 +32,21 @@ public class SpriteDrag : MonoBehaviour
     public void BackPosition()
     {
         dragging = false;
+        if (tweening)
+            return;
         tweening = true;
-        tweenFrom = transform.position;
-        tweenTime = 0f;
+        transform.DOMove(cachePosition, backTime).OnComplete(() =>
+        {
+            tweening = false;
+            if (OnTweenBackAction != null)
+                OnTweenBackAction(this);
+        });
     }
 
     void Update()
     {
         if (tweening)
-        {
-            tweenTime += Time.deltaTime;
-            float t = backTime <= 0f ? 1f : Math.Min(1f, tweenTime / backTime);
-            transform.position = tweenFrom + (cachePosition - tweenFrom) * t;
-            if (t < 1f)
-                return;
-            tweening = false;
-            if (OnTweenBackAction != null)
-                OnTweenBackAction(this);
-        }
+            return;
         Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         pointer.z = transform.position.z;
         if (Input.GetMouseButtonDown(0) && UnderPointer(pointer))
