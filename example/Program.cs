@@ -16,7 +16,8 @@ public static class Program
         System.Console.WriteLine("active scene: " + SceneManager.GetActiveScene().name);
     }
 
-    static void BuildLaunchScene()
+    /// <summary>The launch scene: GameManager with its hidden settings panel, a Canvas and the splash.</summary>
+    public static void BuildLaunchScene()
     {
         GameObject manager = new GameObject("GameManager");
         manager.AddComponent<GameManager>();
@@ -36,7 +37,8 @@ public static class Program
         Node(GameObject.Find("Canvas").transform, "splash").AddComponent<UI_startAnimation>();
     }
 
-    static GameObject Node(Transform parent, string path)
+    /// <summary>The object at path under parent (or a root), made with a RectTransform where missing.</summary>
+    public static GameObject Node(Transform parent, string path)
     {
         foreach (string part in path.Split('/'))
         {

@@ -21,23 +21,7 @@ public abstract class GameTest
         AnalyAdapter.TestReset();
     }
 
-    /// <summary>The object at path under parent (or a root), made with a RectTransform where missing.</summary>
-    protected static GameObject Node(Transform parent, string path)
-    {
-        foreach (string part in path.Split('/'))
-        {
-            Transform found = parent == null ? null : parent.Find(part);
-            if (found == null)
-            {
-                var go = new GameObject(part);
-                go.AddComponent<RectTransform>();
-                if (parent != null) go.transform.SetParent(parent, false);
-                found = go.transform;
-            }
-            parent = found;
-        }
-        return parent.gameObject;
-    }
+    protected static GameObject Node(Transform parent, string path) { return Program.Node(parent, path); }
 
     protected static T Add<T>(Transform parent, string path) where T : Component, new()
     {

@@ -5,31 +5,10 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    /// <summary>The launch scene: GameManager with its hidden settings panel, a Canvas and the splash.</summary>
-    internal static void BuildLaunchScene()
-    {
-        GameObject manager = new GameObject("GameManager");
-        manager.AddComponent<GameManager>();
-        GameObject setting = Node(manager.transform, "GameSetting");
-        foreach (string page in new[] { "normal", "keepEye" })
-        {
-            Add<Text>(setting.transform, page + "/title/txt");
-            Add<Button>(setting.transform, page + "/btn_eye");
-            Add<Text>(setting.transform, page + "/btn_eye/txt");
-            Node(setting.transform, page + "/btn_eye/on");
-            Add<Button>(setting.transform, page + "/btn_close");
-            Add<Text>(setting.transform, page + "/btn_close/txt");
-        }
-        setting.AddComponent<GameSettingCon>();
-        setting.SetActive(false);
-        Node(null, "Canvas").transform.localScale = new Vector3(0.01f, 0.01f, 1);
-        Add<UI_startAnimation>(GameObject.Find("Canvas").transform, "splash");
-    }
-
     [Fact]
     public void SplashChecksIapAndLoadsStartAfterTwoSeconds()
     {
-        EngineHost.RegisterScene("Loading", BuildLaunchScene);
+        EngineHost.RegisterScene("Loading", Program.BuildLaunchScene);
         EngineHost.LoadScene("Loading");
         EngineHost.Step();
 
