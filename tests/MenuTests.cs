@@ -21,7 +21,7 @@ public class MenuTests : GameTest
     /// <summary>The launch scene, then the given scene as "Start" once the splash loads it.</summary>
     internal static void Launch(Action start)
     {
-        EngineHost.RegisterScene("Loading", StartTests.BuildLaunchScene);
+        EngineHost.RegisterScene("Loading", Program.BuildLaunchScene);
         EngineHost.RegisterScene("Start", start);
         EngineHost.LoadScene("Loading");
         EngineHost.Run(2.1f);
