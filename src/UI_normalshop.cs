@@ -86,9 +86,9 @@ public class UI_normalshop : MonoBehaviour
 		// Reports a fixed amount of 12.0 whatever product id arrives.
 		AnalyAdapter.getInstance().payProp(12.0, iapid, 1, 12.0);
 		gameObject.SetActive(false);
-		// The "Start" scene uses AllLockCon and every other scene uses Lock; the matching
+		// The "choosegame" scene uses AllLockCon and every other scene uses Lock; the matching
 		// singleton must exist in the active scene.
-		if (SceneManager.GetActiveScene().name == "Start")
+		if (SceneManager.GetActiveScene().name == "choosegame")
 		{
 			AllLockCon.instance.ReFreshLock();
 		}
