@@ -213,6 +213,7 @@ public class LockTests : GameTest
         if (loaded) AdAdapter.getInstance().TestLoadRewardAd();
         GameObject.Find(pay ? "UI_normalshop" : "RewardAD").SendMessage("ADBtnClick", new Button());
         EngineHost.Step();
+        Assert.Contains("hasRewardAd(free)", AdAdapter.getInstance().Calls);
         Assert.Equal(loaded, AdAdapter.getInstance().Calls.Contains("showRewardAd(free)"));
         Assert.Equal(loaded ? 1 : 0, PlayerPrefs.GetInt("seventy"));
         if (scene == "choosegame") Assert.Equal("choosenumber", SceneManager.GetActiveScene().name);
