@@ -11,7 +11,6 @@ public class CountingTests : GameTest
 {
     static readonly Color Dim = new Color(1, 1, 1, 0.5f);
 
-    /// <summary>Canvas, EventSystem, the chosen dragon's prefab for the scene, effects and the game's number.</summary>
     static Transform Scene(string scene, int number)
     {
         GameData.instance.SetGameNumber(number);
@@ -39,7 +38,6 @@ public class CountingTests : GameTest
         return img;
     }
 
-    /// <summary>A draggable item: tagged "Drag", with a box collider of its size.</summary>
     static Image Item(Transform parent, string path, float x, float y, string sprite, bool on = true)
     {
         Image img = Img(parent, path, x, y, sprite);
@@ -77,7 +75,6 @@ public class CountingTests : GameTest
         Assert.Equal(0, Wrongs());
     }
 
-    // learnTen: fruit from the shelf into the cart's outlines.
     static readonly string[] TenFruits = { "apple", "banana", "strawberry", "kiwi", "grape", "orange", "cherry", "mango", "blueberry", "peach" };
     Transform ten, tenCart;
 
@@ -103,6 +100,7 @@ public class CountingTests : GameTest
         Anims(tenCart, "wheel1", "wheel2");
     }
 
+    /// <summary>The asked fruit dragged into every outline fills the cart; the dragon pulls it off to "FruitCut".</summary>
     [Theory]
     [InlineData(1)]
     [InlineData(10)]
@@ -126,6 +124,7 @@ public class CountingTests : GameTest
         AssertFruitCut();
     }
 
+    /// <summary>Another fruit on an outline, or the asked fruit dropped too far, goes back to its slot with the wrong sound.</summary>
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -140,7 +139,6 @@ public class CountingTests : GameTest
         Assert.Equal(Dim, outline.GetComponent<Image>().color);
     }
 
-    // learnTwenty: coins from the purse into the machine, then the food to the dragon's mouth.
     Transform twenty, machine;
 
     void BuildTwenty(int number)
@@ -160,6 +158,7 @@ public class CountingTests : GameTest
         for (int i = 1; i <= 20; i++) { Img(machine, "mask/open/" + i, 0, -20 * i).color = Dim; machine.Find("mask/open/" + i).gameObject.SetActive(false); }
     }
 
+    /// <summary>Coins from the purse fill the price's slots; the food then fed to the dragon leads to "FruitCut".</summary>
     [Theory]
     [InlineData(11)]
     [InlineData(20)]
@@ -183,6 +182,7 @@ public class CountingTests : GameTest
         AssertFruitCut();
     }
 
+    /// <summary>A coin dropped away from the machine goes back, hidden, into the purse with the wrong sound.</summary>
     [Fact]
     public void TwentySendsBackACoinDroppedAwayFromTheMachine()
     {
@@ -195,7 +195,6 @@ public class CountingTests : GameTest
         Assert.Equal(Dim, machine.Find("mask/open/1").GetComponent<Image>().color);
     }
 
-    // learnThirty and learnfifty: pieces dropped on the train's wagon whose "main" sprite has the same name.
     Transform train, choose;
 
     Transform Shown() { return choose.Cast<Transform>().First(c => c.gameObject.activeSelf && c.GetComponent<BoxCollider2D>().enabled); }
@@ -220,6 +219,7 @@ public class CountingTests : GameTest
         for (int i = 1; i <= 3; i++) Item(choose, i.ToString(), 0, 0, null, false).gameObject.SetActive(false);
     }
 
+    /// <summary>Each card shown dropped on its carriage loads the train, which leaves for "FruitCut".</summary>
     [Theory]
     [InlineData(21)]
     [InlineData(30)]
@@ -241,6 +241,7 @@ public class CountingTests : GameTest
         AssertFruitCut();
     }
 
+    /// <summary>A card on another carriage, or too far from its own, goes back with the wrong sound.</summary>
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -255,7 +256,6 @@ public class CountingTests : GameTest
         Assert.All(train.Cast<Transform>().Where(w => w.Find("main") != null), w => Assert.Equal(0, w.Find("main").GetComponent<Image>().color.a));
     }
 
-    // learnFourty: cards from the dragon's cart onto the desk card of the same snack.
     Transform desk, cart;
 
     Transform Desk(Transform card, bool same = true)
@@ -279,6 +279,7 @@ public class CountingTests : GameTest
         for (int i = 1; i <= 4; i++) Item(cart, "main/" + i, 0, 0, null).gameObject.SetActive(false);
     }
 
+    /// <summary>Each cart card dropped on its desk card is matched, the dragon fetching the next; after four, "FruitCut".</summary>
     [Theory]
     [InlineData(31)]
     [InlineData(40)]
@@ -300,6 +301,7 @@ public class CountingTests : GameTest
         AssertFruitCut();
     }
 
+    /// <summary>A cart card on another desk card, or too far from its own, goes back to the cart with the wrong sound.</summary>
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -331,6 +333,7 @@ public class CountingTests : GameTest
         for (int i = 1; i <= 5; i++) { Item(choose, i.ToString(), (i - 3) * 250, 0, null); Img(choose, i + "/main"); }
     }
 
+    /// <summary>The five pieces dropped on their wagons fill the train, which leaves for "FruitCut".</summary>
     [Theory]
     [InlineData(41)]
     [InlineData(50)]
@@ -353,6 +356,7 @@ public class CountingTests : GameTest
         AssertFruitCut();
     }
 
+    /// <summary>A piece on another wagon, or too far from its own, goes back to its place with the wrong sound.</summary>
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
