@@ -13,6 +13,7 @@ public static class Program
         EngineHost.LoadScene("Loading");
         for (int frame = 0; frame < 300 && SceneManager.GetActiveScene().name != "Start"; frame++) EngineHost.Step();
         EngineHost.Step();
+        foreach (string call in IapAdapter.getInstance().Calls) System.Console.WriteLine("billing: " + call);
         System.Console.WriteLine("active scene: " + SceneManager.GetActiveScene().name);
     }
 
