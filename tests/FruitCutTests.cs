@@ -230,6 +230,46 @@ public class FruitCutTests : GameTest
         AssertCoinFliesToLevelUp(4.1f);
     }
 
+    /// <summary>Slice.Cut: each edge pair the line crosses gives two pieces covering the picture, cut points on the edges, UVs from 0 to 1; equal points cut nothing.</summary>
+    [Theory]
+    [InlineData(-0.8f, 0.1f, -0.4f, 0.3f, 3, 5, -1f, 0f, 0f, 0.5f)]
+    [InlineData(-0.5f, 0.1f, 0.5f, 0.2f, 4, 4, -1f, 0.05f, 1f, 0.25f)]
+    [InlineData(-0.6f, -0.2f, -0.2f, -0.4f, 3, 5, -1f, 0f, 0f, -0.5f)]
+    [InlineData(0.6f, 0.2f, 0.2f, 0.4f, 3, 5, 1f, 0f, 0f, 0.5f)]
+    [InlineData(0.6f, -0.2f, 0.2f, -0.4f, 3, 5, 1f, 0f, 0f, -0.5f)]
+    [InlineData(0.05f, 0.2f, -0.05f, -0.2f, 4, 4, 0.125f, 0.5f, -0.125f, -0.5f)]
+    [InlineData(0.3f, 0.1f, 0.3f, -0.2f, 4, 4, 0.3f, 0.5f, 0.3f, -0.5f)]
+    [InlineData(0.3f, 0.1f, 0.3f, 0.1f, 0, 0, 0f, 0f, 0f, 0f)]
+    public void SliceCutsAlongTheLine(float x1, float y1, float x2, float y2, int n1, int n2, float ax, float ay, float bx, float by)
+    {
+        var slice = new GameObject("slice").AddComponent<Slice>();
+        slice.slices = new[] { "a", "b" }.Select(n => { var g = Node(slice.transform, n); g.AddComponent<MeshRenderer>().materials = new[] { new Material(null) }; return g.AddComponent<MeshFilter>().transform; }).ToList();
+        var tex = new Texture2D(200, 100);
+        slice.Cut(tex, V(x1, y1), V(x2, y2));
+        Mesh[] meshes = slice.slices.Select(p => p.GetComponent<MeshFilter>().mesh).ToArray();
+        if (n1 == 0) { Assert.All(meshes, Assert.Null); return; }
+        Assert.Equal(new[] { n1, n2 }, meshes.Select(m => m.vertices.Length));
+        float area = 0;
+        foreach (Mesh m in meshes)
+        {
+            Assert.Same(tex, slice.slices[System.Array.IndexOf(meshes, m)].GetComponent<MeshRenderer>().material.mainTexture);
+            Assert.Contains(m.vertices, v => Vector3.Distance(v, V(ax, ay)) < 1e-4f);
+            Assert.Contains(m.vertices, v => Vector3.Distance(v, V(bx, by)) < 1e-4f);
+            for (int i = 0; i < m.vertices.Length; i++)
+            {
+                Vector3 v = m.vertices[i];
+                Assert.True(System.Math.Abs(System.Math.Abs(v.x) - 1) < 1e-4f || System.Math.Abs(System.Math.Abs(v.y) - 0.5f) < 1e-4f);
+                Assert.True(Vector2.Distance(m.uv[i], new Vector2(v.x / 2 + 0.5f, v.y + 0.5f)) < 1e-4f);
+            }
+            for (int t = 0; t < m.triangles.Length; t += 3)
+            {
+                Vector3 p = m.vertices[m.triangles[t]], q = m.vertices[m.triangles[t + 1]], r = m.vertices[m.triangles[t + 2]];
+                area += System.Math.Abs((q.x - p.x) * (r.y - p.y) - (r.x - p.x) * (q.y - p.y)) / 2;
+            }
+        }
+        Assert.Equal(2f, area, 3);
+    }
+
     /// <summary>Quit shows the interstitial and loads the number picker.</summary>
     [Fact]
     public void QuitLoadsChooseNumber()
