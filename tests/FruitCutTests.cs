@@ -182,13 +182,19 @@ public class FruitCutTests : GameTest
         Assert.Equal(copies, Copies().Length);
     }
 
-    /// <summary>A tap on a fruit, without a drag, cuts nothing.</summary>
+    /// <summary>A tap on a fruit that barely moves cuts nothing.</summary>
     [Fact]
     public void TapCutsNothing()
     {
         Start(21, 4);
         Transform fruit = Place("banana_21", V(3, 1));
-        Drag(fruit.position, fruit.position);
+        foreach (float d in new[] { 0, 0.05f, 0.05f })
+        {
+            EngineHost.SetPointer(fruit.position + V(d, d), true);
+            EngineHost.Step();
+        }
+        EngineHost.SetPointer(fruit.position, false);
+        EngineHost.Step();
         Assert.True(fruit != null && fruit.gameObject.activeSelf);
         Assert.Empty(Copies());
         Assert.False(Sound("cutright_sound"));

@@ -170,6 +170,7 @@ public class TraceTests : GameTest
     {
         Ready(5);
         PaintCheckerFromTexture first = Tracer("1/trace"), second = Tracer("2/trace");
+        Assert.False(second.enabled);
         Drag(V(-1.4f, -2), V(1, -2));
         Assert.Empty(second.GetComponent<RenderTexturePainter>().drawnPoints);
         Assert.False(clone.Find("2/Number/KeyPointNode/1").gameObject.activeSelf);
