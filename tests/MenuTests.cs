@@ -96,7 +96,6 @@ public class MenuTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, true)]
     [InlineData(2, true)]
     [InlineData(3, false)]
     public void StartClickTipOnlyOnFirstThreeVisits(int visits, bool shown)

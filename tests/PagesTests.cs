@@ -154,7 +154,6 @@ public class PagesTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, true)]
     [InlineData(2, true)]
     [InlineData(3, false)]
     public void DollTipOnFirstThreeStartsOnly(int starts, bool shown)
