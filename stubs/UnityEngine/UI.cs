@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's UI and events (UnityEngine.UI, UnityEngine.Events,
 // UnityEngine.EventSystems): the UI components keep what the scripts set; the host calls button
 // handlers as the scene's wiring would.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -49,7 +50,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        float fill = 1;
+        public float fillAmount { get { return fill; } set { fill = Math.Clamp(value, 0f, 1f); } }
 
         /// <summary>Sizes the image to its sprite's texture.</summary>
         public void SetNativeSize()
