@@ -191,8 +191,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         /// <summary>World scale: the product of the scales up the hierarchy.</summary>
         public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
@@ -210,7 +208,6 @@ namespace UnityEngine
         }
 
         public Vector3 InverseTransformPoint(Vector3 world) { return Divide(world - position, lossyScale); }
-        public Vector3 TransformPoint(Vector3 local) { return position + Vector3.Scale(lossyScale, local); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -237,8 +234,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
 
         /// <summary>Takes the place of the object's old transform, as adding a RectTransform does in the engine.</summary>
         internal void Replace(Transform old)

@@ -10,7 +10,7 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public class Texture2D : Texture
     {
