@@ -94,13 +94,12 @@ public class learnTwentyC : MonoBehaviour {
 								});                  
 							} else {
 								gameBegin = true;
-								currentTrans.SetParent (parentTrans);
-								currentTrans.GetComponent<RectTransform> ().anchoredPosition = firstPos;
-								// On the final coin currentTrans is not cleared, but gameBegin
-								// stays false until the fade ends, so the stale reference can't be
-								// moved until then.
-								currentTrans = null;
 							}
+							// The coin is let go on every drop, the final one too, so a later press
+							// that picks up nothing can't move it.
+							currentTrans.SetParent (parentTrans);
+							currentTrans.GetComponent<RectTransform> ().anchoredPosition = firstPos;
+							currentTrans = null;
                             drgonTrans.Find("drgon/Animation").GetComponent<Bones2D.Armature>().animator.CrossFade("wait", 0.01f);
                        });
 					} else {

@@ -167,6 +167,13 @@ public class CountingTests : GameTest
         Begin("learnTwenty", () => BuildTwenty(number), 5.5f);
         Assert.Equal(number.ToString(), machine.Find("txt_price").GetComponent<Text>().text);
         Assert.Equal(1, PlayerPrefs.GetInt("learnTwentyTip"));
+        PayCoins(number);
+        Assert.False(machine.Find("mask/open/" + (number + 1)) is Transform t && t.gameObject.activeSelf);
+        FeedFood();
+    }
+
+    void PayCoins(int number)
+    {
         Transform purse = twenty.Find("purse"), open = machine.Find("mask/open");
         for (int i = 1; i <= number; i++)
         {
@@ -174,12 +181,27 @@ public class CountingTests : GameTest
             EngineHost.Run(1);
             Assert.Equal(Color.white, open.Find(i.ToString()).GetComponent<Image>().color);
         }
-        Assert.False(machine.Find("mask/open/" + (number + 1)) is Transform t && t.gameObject.activeSelf);
         EngineHost.Run(2.5f);
+    }
+
+    void FeedFood()
+    {
         Transform food = twenty.Find("light/main");
         Drag(food.position, twenty.Find("dragon/drgon/mouth").position);
         EngineHost.Run(5);
         AssertFruitCut();
+    }
+
+    /// <summary>Once paid, a press on empty ground let go on the coin slot counts no coin; the food still leads to "FruitCut".</summary>
+    [Fact]
+    public void TwentyCountsNoCoinAfterThePriceIsPaid()
+    {
+        Begin("learnTwenty", () => BuildTwenty(11), 5.5f);
+        PayCoins(11);
+        Drag(new Vector3(0, -3, 0), machine.Find("mask/open").position);
+        EngineHost.Run(1);
+        Assert.Equal(Dim, machine.Find("mask/open/12").GetComponent<Image>().color);
+        FeedFood();
     }
 
     /// <summary>A coin dropped away from the machine goes back, hidden, into the purse with the wrong sound.</summary>
