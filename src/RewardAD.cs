@@ -25,7 +25,8 @@ public class RewardAD : MonoBehaviour {
 		AudioPlayer.Instance.PlayUIButtonSound();
 		//Play AD here
 		ADManager.instance.showRewardAd("free");
-		Destroy (this.gameObject);
+		// Hidden, not destroyed, so SetUnlock still hears the reward when the ad ends.
+		gameObject.SetActive (false);
 	}
 
 	public void SetUnlock()

@@ -196,6 +196,8 @@ public class learnhundredC : MonoBehaviour {
 					currentTrans.DOScale (0.3f, 0.5f);
 					currentTrans.DOMove (targetPos, 0.5f).SetEase (Ease.OutExpo).OnComplete (delegate {
 						currentTrans.SetParent (machineTrans.Find ("food/target"));
+						// A placed piece can't be picked up and counted again.
+						currentTrans.GetComponent<BoxCollider2D> ().enabled = false;
 						// The panel is pushed back down so the tween below slides it up to 130
 						// with the next piece.
 						chooseUI.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (137, -119);

@@ -171,6 +171,8 @@ public class learnninetyC : MonoBehaviour {
 							currentTrans.DOScale(0.3f,0.5f);
 							currentTrans.DOMove(tempPos,0.5f).SetEase(Ease.OutExpo).OnComplete(delegate{
 								currentTrans.SetParent(machineTrans.Find("food/target"));
+								// A placed piece can't be picked up and counted again.
+								currentTrans.GetComponent<BoxCollider2D>().enabled = false;
 								// Panel is reset below view so the following DOAnchorPosY slides
 								// the next option up.
 								chooseUI.GetComponent<RectTransform>().anchoredPosition = new Vector2(137,-119);

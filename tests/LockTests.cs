@@ -200,7 +200,7 @@ public class LockTests : GameTest
         Assert.Null(GameObject.Find("ParentalGate"));
     }
 
-    /// <summary>An ad button asks for a reward ad: none loaded unlocks nothing; a loaded one stores the level and lifts the lock, or on the menu goes to choosenumber.</summary>
+    /// <summary>An ad button asks for a reward ad: none loaded unlocks nothing; a loaded one, watched to its end, stores the level and lifts the lock, or on the menu goes to choosenumber.</summary>
     [Theory]
     [InlineData("learnseventy", false, false)]
     [InlineData("learnseventy", false, true)]
@@ -212,6 +212,8 @@ public class LockTests : GameTest
         OpenLock(scene, "seventy");
         if (loaded) AdAdapter.getInstance().TestLoadRewardAd();
         GameObject.Find(pay ? "UI_normalshop" : "RewardAD").SendMessage("ADBtnClick", new Button());
+        EngineHost.Step();
+        AdAdapter.getInstance().TestWatchAdToEnd();
         EngineHost.Step();
         Assert.Contains("hasRewardAd(free)", AdAdapter.getInstance().Calls);
         Assert.Equal(loaded, AdAdapter.getInstance().Calls.Contains("showRewardAd(free)"));

@@ -161,7 +161,7 @@ public class PaidGamesTests : GameTest
         Assert.True(Logged("sound: wheel_sound") && Logged("log: gameSucceed!!!!"));
     }
 
-    /// <summary>Bought 61-100: every piece dragged into the machine (one wrong drop sent back), the product fed to the dragon, then FruitCut.</summary>
+    /// <summary>Bought 61-100: every piece dragged into the machine (one wrong drop sent back, a placed piece stays put), the product fed to the dragon, then FruitCut.</summary>
     [Theory]
     [InlineData("learnseventy", GameData.iapType.IAPID_JUICE, 64, 7, "target", "glass", "target")]
     [InlineData("learneighty", GameData.iapType.IAPID_ICE, 80, 8, "target", "icecream", "mouth")]
@@ -180,6 +180,12 @@ public class PaidGamesTests : GameTest
             Until(() => choose.localPosition.y > 100);
             EngineHost.Run(0.2f);
             Transform piece = choose.Find("main").Cast<Transform>().Single(t => t.gameObject.activeSelf);
+            if (i == 1 && drop == "food")
+            {
+                Drag(machine.Find("food/target").GetComponentInChildren<Image>().transform.position, machine.Find(drop).position);
+                EngineHost.Run(1.2f);
+                Assert.Equal(piece, choose.Find("main").Cast<Transform>().Single(t => t.gameObject.activeSelf));
+            }
             if (i == 0)
             {
                 Vector3 home = piece.localPosition;

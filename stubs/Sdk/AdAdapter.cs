@@ -1,6 +1,6 @@
 // Stand-in for the phone SDK's ad adapter: keeps each call; no reward ad is loaded and every ad
-// switch is off unless a test says otherwise. Rewards are answered as the native SDK does, by
-// SendMessage to the game's object named "PluginManagerAD".
+// switch is off unless a test says otherwise. Rewards are answered as the native SDK does, once the
+// ad has been watched to its end, by SendMessage to the game's object named "PluginManagerAD".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,6 +21,7 @@ public class AdAdapter
 
     public List<string> Calls = new List<string>();
     private bool rewardAdLoaded;
+    private string pendingReward;
     private readonly HashSet<string> switchesOn = new HashSet<string>();
 
     // Test-only: forgets every call, loaded ad and switch, as a fresh SDK.
@@ -43,7 +44,7 @@ public class AdAdapter
         Calls.Add(call + "(" + string.Join(", ", args) + ")");
     }
 
-    // Plays the loaded reward ad, if any, and sends its reward message.
+    // Starts the loaded reward ad, if any; its reward message waits for the ad's end.
     private void ShowLoadedAd(string message)
     {
         if (!rewardAdLoaded)
@@ -51,11 +52,18 @@ public class AdAdapter
             return;
         }
         rewardAdLoaded = false;
+        pendingReward = message;
+    }
+
+    // Test-only: the playing reward ad has been watched to its end, so its reward message goes out.
+    public void TestWatchAdToEnd()
+    {
         GameObject target = GameObject.Find("PluginManagerAD");
-        if (target != null)
+        if (pendingReward != null && target != null)
         {
-            target.SendMessage(message, "");
+            target.SendMessage(pendingReward, "");
         }
+        pendingReward = null;
     }
 
     public void showNativeIconAd(string eventType, int x, int y, int w, int h) => Keep("showNativeIconAd", eventType, x, y, w, h);
