@@ -418,6 +418,9 @@ public class FruitCut : MonoBehaviour
         img.ReadPixels(r, 0, 0);
         img.Apply();
         RenderTexture.active = null;
+        // Only img is kept; it is destroyed with the fruit or slice that shows it.
+        Object.Destroy(rt);
+        Object.Destroy(mat);
 
         return img;
     }
@@ -512,12 +515,15 @@ public class FruitCut : MonoBehaviour
         Transform t = collider.gameObject.transform;
         // Slice pieces are children of a copy of fruitSlicePrefab, whose name contains
         // "fruitSlicePrefab", so the whole copy is removed at once.
+        // The numbered picture made by mergeTexture goes with it; bombs keep the prefab's own.
         if (t.parent.name.Contains("fruitSlicePrefab"))
         {
+            Destroy(t.GetComponent<MeshRenderer>().material.mainTexture);
             Destroy(t.parent.gameObject);
         }
         else
         {
+            if (t.name != "bomb") Destroy(t.GetComponent<SpriteRenderer>().sprite.texture);
             Destroy(t.gameObject);
         }
     }

@@ -20,6 +20,12 @@ public class Slice : MonoBehaviour
     {
     }
 
+    // The meshes that Cut made go with the slice.
+    void OnDestroy()
+    {
+        foreach (Transform t in slices) Destroy(t.GetComponent<MeshFilter>().mesh);
+    }
+
     /// <summary>
     /// Names the two picture edges the cut line crosses. The first piece built for each case is the
     /// part cut off toward that corner or edge.
@@ -88,12 +94,13 @@ public class Slice : MonoBehaviour
 
         float eps = 0.001f;
         // The rectangle is widened by eps on every side so crossings that sit exactly on an edge
-        // or corner survive float rounding.
+        // or corner survive float rounding. A line through a corner crosses two edges there; that
+        // crossing is kept once.
         Rect r111 = new Rect(left - eps, bottom - eps, w + eps * 2, h + eps * 2);
         for (int i = 0; i < points.Count; i++)
         {
             Debug.Log("points[i]: " + points[i].ToString());
-            if (r111.Contains(points[i]))
+            if (r111.Contains(points[i]) && !pointsInRect.Exists(p => Vector3.Distance(p, points[i]) < eps))
             {
                 pointsInRect.Add(points[i]);
             }
@@ -103,8 +110,8 @@ public class Slice : MonoBehaviour
             }
         }
 
-        // The first matching pair wins. A line through a corner can put three crossings inside, so
-        // the order of these checks decides the case.
+        // The first matching pair wins. A line within eps of a corner can still put three crossings
+        // inside, so the order of these checks decides the case.
         IntersectPlace place = IntersectPlace.eLeftTop;
         if (pointsInRect.Contains(pointLeft))
         {
@@ -162,9 +169,10 @@ public class Slice : MonoBehaviour
 
         // At least two crossings must lie inside the picture. They keep the order left, right,
         // top, bottom, so one is the left or right hit and two is the top or bottom hit. In the
-        // top-bottom case, one is top and two is bottom.
+        // top-bottom case, one is top and two is bottom. The left-top case takes the top hit even
+        // when the right hit lies inside too.
         one = sliceInPoint[0];
-        two = sliceInPoint[1];
+        two = place == IntersectPlace.eLeftTop ? pointTop : sliceInPoint[1];
         Debug.Log("sliceInPoint[0]: " + sliceInPoint[0].ToString());
         Debug.Log("sliceInPoint[1]: " + sliceInPoint[1].ToString());
         List<Vector3> vectors1 = null;

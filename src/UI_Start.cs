@@ -175,7 +175,6 @@ public class UI_Start : MonoBehaviour
     public void ParentBtnClick(Button button)
     {
         AudioPlayer.Instance.PlayUIButtonSound();
-        AudioPlayer.Instance.PlayUIButtonSound();
         // The shared settings panel is reparented under Canvas. It is then stretched to fill it by
         // zeroing both offsets at scale 1.
         GameSettingCon.instance.gameObject.transform.SetParent(GameObject.Find("Canvas").transform);

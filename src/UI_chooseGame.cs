@@ -50,7 +50,7 @@ public class UI_chooseGame : MonoBehaviour {
 		// The label cycles 11 to 20 over ten seconds. For example, a timer of 3.4 shows "14".
 		if (timer < 10) {
 			timer += Time.deltaTime;
-			this.transform.Find ("Rect/Content/bg3/learnTwenty/txt").GetComponent<Text> ().text = (11 + (int)timer).ToString ();
+			this.transform.Find ("Rect/Content/bg3/learnTwenty/txt").GetComponent<Text> ().text = (11 + (int)timer % 10).ToString ();
 		} else {
 			timer = 0;
 		}

@@ -113,7 +113,6 @@ public class UI_shop3 : MonoBehaviour {
 	{
 		btnType = 2;
 		AudioPlayer.Instance.PlayUIButtonSound();
-		AudioPlayer.Instance.PlayUIButtonSound();
 		if (IapManager.instance.SwitchState ("pay_estimate")) {
 			parentalGate = UIManager.instance.ShowParentalGate (UnityEngine.GameObject.Find ("Canvas").transform);
 			parentalGate.onParentAgree += OnParentAgree;

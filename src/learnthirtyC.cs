@@ -163,11 +163,10 @@ public class learnthirtyC : MonoBehaviour {
 		chooseUI.Find ("2").GetComponent<Image> ().SetNativeSize ();
 		chooseUI.Find ("3").GetComponent<Image> ().SetNativeSize ();
 
-		// All three colliders are sized from card "1", so cards of another native size get a hit
-		// box that differs from what is drawn.
+		// Each collider takes its own card's native size, so the hit box matches what is drawn.
 		chooseUI.Find ("1").GetComponent<BoxCollider2D> ().size = chooseUI.Find ("1").GetComponent<RectTransform>().sizeDelta;
-		chooseUI.Find ("2").GetComponent<BoxCollider2D> ().size = chooseUI.Find ("1").GetComponent<RectTransform>().sizeDelta;
-		chooseUI.Find ("3").GetComponent<BoxCollider2D> ().size = chooseUI.Find ("1").GetComponent<RectTransform>().sizeDelta;
+		chooseUI.Find ("2").GetComponent<BoxCollider2D> ().size = chooseUI.Find ("2").GetComponent<RectTransform>().sizeDelta;
+		chooseUI.Find ("3").GetComponent<BoxCollider2D> ().size = chooseUI.Find ("3").GetComponent<RectTransform>().sizeDelta;
 
 
 		// Only one card is shown at a time; the next one is drawn at random from AllchooseNum

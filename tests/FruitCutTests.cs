@@ -91,6 +91,7 @@ public class FruitCutTests : GameTest
         t.parent = game.fruitRoot;
         t.name = name;
         t.position = at;
+        if (name != "bomb") t.GetComponent<SpriteRenderer>().sprite = new Sprite { texture = new Texture2D(200, 200) };
         return t;
     }
 
@@ -200,7 +201,7 @@ public class FruitCutTests : GameTest
         Assert.False(Sound("cutright_sound"));
     }
 
-    /// <summary>The ground removes a fruit that falls into it, and a whole cut copy when one of its pieces does.</summary>
+    /// <summary>The ground removes a fruit that falls into it, and a whole cut copy when one of its pieces does, with the numbered picture each was drawn with.</summary>
     [Fact]
     public void GroundRemovesWhatFallsIn()
     {
@@ -208,10 +209,12 @@ public class FruitCutTests : GameTest
         Transform fruit = Place("kiwi_21", V(3, 1)), other = Place("kiwi_22", V(-3, 1));
         Cut(other);
         Transform copy = Copies()[0];
+        Texture fruitTexture = fruit.GetComponent<SpriteRenderer>().sprite.texture, copyTexture = copy.GetChild(1).GetComponent<MeshRenderer>().material.mainTexture;
         fruit.position = V(3, -10);
         copy.GetChild(1).position = V(-3, -10);
         EngineHost.Step();
         Assert.True(fruit == null && copy == null);
+        Assert.True(fruitTexture == null && copyTexture == null);
         Assert.NotNull(game.ground);
     }
 

@@ -231,7 +231,8 @@ namespace UnityEngine
             GameObject go = o as GameObject;
             if (go == null)
             {
-                Component c = (Component)o;
+                Component c = o as Component;
+                if (c == null) { o.destroyed = true; return; }
                 if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Call(c, "OnDestroy", new object[0]);
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);

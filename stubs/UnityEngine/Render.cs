@@ -37,7 +37,9 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture;
+        internal Renderer owner;
         public Material(Shader shader) { }
+        internal Material CopyFor(Renderer renderer) { Material m = (Material)MemberwiseClone(); m.owner = renderer; return m; }
     }
 
     public class Font : Object { }
@@ -61,9 +63,14 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public Material[] materials = new Material[0];
+        /// <summary>As in the engine, the first use gives this renderer its own copy of a shared material.</summary>
         public Material material
         {
-            get { return materials.Length > 0 ? materials[0] : null; }
+            get
+            {
+                if (materials.Length > 0 && materials[0] != null && materials[0].owner != this) materials[0] = materials[0].CopyFor(this);
+                return materials.Length > 0 ? materials[0] : null;
+            }
             set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
         }
     }
