@@ -110,12 +110,13 @@ public class Slice : MonoBehaviour
             }
         }
 
-        // The first matching pair wins. A line within eps of a corner can still put three crossings
-        // inside, so the order of these checks decides the case.
+        // The first matching pair wins; a corner crossing kept as the left or right hit is not taken
+        // as the top hit too. A line within eps of a corner can still put three crossings inside,
+        // so the order of these checks decides the case.
         IntersectPlace place = IntersectPlace.eLeftTop;
         if (pointsInRect.Contains(pointLeft))
         {
-            if (pointsInRect.Contains(pointTop))
+            if (pointsInRect.Contains(pointTop) && pointTop != pointLeft)
             {
                 place = IntersectPlace.eLeftTop;
             }
@@ -130,7 +131,7 @@ public class Slice : MonoBehaviour
         }
         else if (pointsInRect.Contains(pointRight))
         {
-            if (pointsInRect.Contains(pointTop))
+            if (pointsInRect.Contains(pointTop) && pointTop != pointRight)
             {
                 place = IntersectPlace.eRightTop;
             }
