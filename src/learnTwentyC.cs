@@ -113,6 +113,8 @@ public class learnTwentyC : MonoBehaviour {
 					}
 				} else {
 					if (Vector3.Distance (currentTrans.position, drgonTrans.Find ("drgon/mouth").position) < 2f) {
+						// Input stays locked while the food flies into the mouth.
+						gameBegin = false;
 						// Turning off the EventSystem blocks UI buttons such as quit during the
 						// eating and exit sequence, which ends by loading FruitCut.
 						GameObject.Find ("EventSystem").gameObject.SetActive (false);

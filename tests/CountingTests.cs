@@ -186,8 +186,10 @@ public class CountingTests : GameTest
 
     void FeedFood()
     {
-        Transform food = twenty.Find("light/main");
-        Drag(food.position, twenty.Find("dragon/drgon/mouth").position);
+        Transform food = twenty.Find("light/main"), mouth = twenty.Find("dragon/drgon/mouth");
+        Drag(food.position, mouth.position);
+        EngineHost.Run(0.2f);
+        Drag(food.position, mouth.position);
         EngineHost.Run(5);
         AssertFruitCut();
     }
