@@ -67,7 +67,8 @@ public class FruitCut : MonoBehaviour
         int ran = number % levelUpNumber;
         fruitName = fruitNames[ran];
 
-        MeshRenderer[] meshs = fruitSlicePrefab.GetComponentsInChildren<MeshRenderer>();
+        // The prefab stays inactive (CreateSlice activates each copy), so inactive pieces count.
+        MeshRenderer[] meshs = fruitSlicePrefab.GetComponentsInChildren<MeshRenderer>(true);
         for (int i = 0; i < meshs.Length; i++)
         {
             // This is set on the prefab so every copy made in CreateSlice inherits the sorting.
@@ -185,6 +186,11 @@ public class FruitCut : MonoBehaviour
         s.AppendInterval(2f);
         s.AppendCallback(() =>
         {
+            // A quit during the tip has destroyed this game, so no spawning starts.
+            if (this == null)
+            {
+                return;
+            }
             if (item2 != null)
             {
                 item2.GetComponent<Rigidbody2D>().gravityScale = gravityScale;

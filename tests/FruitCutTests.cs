@@ -139,7 +139,7 @@ public class FruitCutTests : GameTest
         }
     }
 
-    /// <summary>A drag across the asked fruit replaces it by a cut copy of the slice prefab and scores.</summary>
+    /// <summary>A drag across the asked fruit replaces it by a cut copy of the slice prefab, drawn in the game layer, and scores.</summary>
     [Fact]
     public void DragCutsAskedFruitIntoSliceAndScores()
     {
@@ -152,6 +152,7 @@ public class FruitCutTests : GameTest
         Assert.Equal(Vector3.zero, copy.position);
         Slice slice = copy.GetComponent<Slice>();
         Assert.All(slice.slices, p => Assert.Equal(4, p.GetComponent<MeshFilter>().mesh.vertices.Length));
+        Assert.All(slice.slices, p => Assert.Equal((201, "GameLayer"), (p.GetComponent<MeshRenderer>().sortingOrder, p.GetComponent<MeshRenderer>().sortingLayerName)));
         Assert.Equal(200, slice.slices[0].GetComponent<MeshRenderer>().material.mainTexture.width);
         Assert.True(Sound("cutright_sound") && !Sound("cutwrong_sound"));
         Assert.Equal(0.1f, game.process.GetComponent<Image>().fillAmount, 3);
@@ -279,14 +280,17 @@ public class FruitCutTests : GameTest
         Assert.Equal(2f, area, 3);
     }
 
-    /// <summary>Quit shows the interstitial and loads the number picker.</summary>
+    /// <summary>Quit, here during the tip, shows the interstitial and loads the number picker, where no fruits come.</summary>
     [Fact]
     public void QuitLoadsChooseNumber()
     {
         Start(21);
+        EngineHost.Run(4.5f);
         game.QuitBtnClick(null);
         EngineHost.Step();
         Assert.Equal("choosenumber", SceneManager.GetActiveScene().name);
         Assert.Contains("showInterstitialVideoAd(main)", AdAdapter.getInstance().Calls);
+        EngineHost.Run(3);
+        Assert.False(Sound("spray_sound"));
     }
 }

@@ -95,17 +95,17 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>().FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>() where T : class
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
         {
             var found = new List<T>();
-            Collect(this, found);
+            Collect(this, found, includeInactive);
             return found.ToArray();
         }
-        static void Collect<T>(GameObject go, List<T> found) where T : class
+        static void Collect<T>(GameObject go, List<T> found, bool includeInactive) where T : class
         {
-            if (!go.activeSelf) return;
+            if (!go.activeSelf && !includeInactive) return;
             foreach (Component c in go.components) if (c is T && !c.destroyed) found.Add(c as T);
-            foreach (Transform child in go.transform) Collect(child.gameObject, found);
+            foreach (Transform child in go.transform) Collect(child.gameObject, found, includeInactive);
         }
 
         /// <summary>Finds an active object by name; "a/b" finds a b whose parent is an a.</summary>
@@ -139,7 +139,7 @@ namespace UnityEngine
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() where T : class { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : class { return go.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : class { return go.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return go.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
