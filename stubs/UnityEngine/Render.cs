@@ -68,8 +68,9 @@ namespace UnityEngine
         {
             get
             {
-                if (materials.Length > 0 && materials[0] != null && materials[0].owner != this) materials[0] = materials[0].CopyFor(this);
-                return materials.Length > 0 ? materials[0] : null;
+                if (materials.Length == 0) return null;
+                if (materials[0] != null && materials[0].owner != this) materials[0] = materials[0].CopyFor(this);
+                return materials[0];
             }
             set { if (materials.Length == 0) materials = new Material[1]; materials[0] = value; }
         }
