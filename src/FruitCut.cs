@@ -64,7 +64,7 @@ public class FruitCut : MonoBehaviour
 
         // Only indices 0 to 9 are reachable, so the target is never "bomb". For example, number 23
         // gives index 3, "kiwi".
-        int ran = number % levelUpNumber;
+        int ran = number % 10;
         fruitName = fruitNames[ran];
 
         // The prefab stays inactive (CreateSlice activates each copy), so inactive pieces count.
@@ -138,7 +138,7 @@ public class FruitCut : MonoBehaviour
         ScheduleManager.Schedule(() =>
         {
             // Draws 0, 4 and 8 give a right fruit, 3 in 10 spawns on average.
-            if (Random.Range(0, levelUpNumber) % 4 == 0)
+            if (Random.Range(0, 10) % 4 == 0)
             {
                 CreateFruit(true);
             }
@@ -153,35 +153,35 @@ public class FruitCut : MonoBehaviour
     void ShowHint()
     {
         Transform item = Resources.Load<Transform>("Prefabs/fruits/" + fruitName);
-        Transform item2 = Instantiate(item);
-        item2.parent = fruitRoot;
-        item2.localScale = Vector3.one;
-        Texture back1 = item2.GetComponent<SpriteRenderer>().sprite.texture;
-        Texture front1 = Resources.Load<Texture>("Image/number/" + number);
-        Texture2D tex = mergeTexture(back1, front1);
-        item2.GetComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        Transform fruit = Instantiate(item);
+        fruit.parent = fruitRoot;
+        fruit.localScale = Vector3.one;
+        Texture back = fruit.GetComponent<SpriteRenderer>().sprite.texture;
+        Texture front = Resources.Load<Texture>("Image/number/" + number);
+        Texture2D tex = mergeTexture(back, front);
+        fruit.GetComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
         // The "<prefab>_<number>" name is what CreateSlice splits on '_' to score the cut, so
         // prefab names must not contain '_'. Bombs keep the plain name "bomb", which Update checks
         // for.
-        item2.name = item.name + "_" + number;
+        fruit.name = item.name + "_" + number;
 
         float xMin = fruitRoot.parent.Find("posLeft").localPosition.x;
         float xMax = fruitRoot.parent.Find("posRight").localPosition.x;
         Vector3 ranpos = fruitRoot.parent.Find("posLeft").localPosition;
         ranpos = new Vector3(Random.Range(xMin, xMax), ranpos.y, ranpos.z);
-        item2.localPosition = ranpos;
+        fruit.localPosition = ranpos;
 
-        float gravityScale = item2.GetComponent<Rigidbody2D>().gravityScale;
+        float gravityScale = fruit.GetComponent<Rigidbody2D>().gravityScale;
         // Gravity is switched off so it does not pull against the move to the world origin. It is
         // restored after the tip unless the fruit was cut and destroyed in the meantime, which the
         // null check covers.
-        item2.GetComponent<Rigidbody2D>().gravityScale = 0;
+        fruit.GetComponent<Rigidbody2D>().gravityScale = 0;
         Sequence s = DOTween.Sequence();
-        s.Append(item2.DOMove(Vector3.zero, 1f));
+        s.Append(fruit.DOMove(Vector3.zero, 1f));
         s.AppendCallback(() =>
         {
-            Tipmanager.instance.ShowMoveTip(item2.position + new Vector3(-1, 1, 0), item2.position + new Vector3(1, -1, 0));
+            Tipmanager.instance.ShowMoveTip(fruit.position + new Vector3(-1, 1, 0), fruit.position + new Vector3(1, -1, 0));
         });
         s.AppendInterval(2f);
         s.AppendCallback(() =>
@@ -191,9 +191,9 @@ public class FruitCut : MonoBehaviour
             {
                 return;
             }
-            if (item2 != null)
+            if (fruit != null)
             {
-                item2.GetComponent<Rigidbody2D>().gravityScale = gravityScale;
+                fruit.GetComponent<Rigidbody2D>().gravityScale = gravityScale;
             }
             StartGenerateFruit();
 
@@ -439,11 +439,10 @@ public class FruitCut : MonoBehaviour
     {
         if(number == 100)
         {
-            return 90 + Random.Range(1, levelUpNumber);
+            return 90 + Random.Range(1, 10);
         }
-        int ten = number / levelUpNumber;
-        int ran = (ten) * levelUpNumber + Random.Range(1, levelUpNumber);
-        return ran;
+        int ten = number / 10;
+        return ten * 10 + Random.Range(1, 10);
     }
 
     void CreateFruit(bool right)
@@ -457,7 +456,7 @@ public class FruitCut : MonoBehaviour
         }
         else
         {
-            int bomb = Random.Range(0, levelUpNumber);
+            int bomb = Random.Range(0, 10);
             if (bomb % 5 == 0)
             {
                 name = "bomb";
@@ -474,29 +473,29 @@ public class FruitCut : MonoBehaviour
             n = GetRandomNumber(number);
         }
         Transform item = Resources.Load<Transform>("Prefabs/fruits/" + name);
-        Transform item2 = Instantiate(item);
-        item2.parent = fruitRoot;
-        item2.localScale = Vector3.one;
+        Transform fruit = Instantiate(item);
+        fruit.parent = fruitRoot;
+        fruit.localScale = Vector3.one;
 
         if (name == "bomb")
         {
-            item2.name = name;
+            fruit.name = name;
         }
         else
         {
-            Texture back1 = item2.GetComponent<SpriteRenderer>().sprite.texture;
-            Texture front1 = Resources.Load<Texture>("Image/number/" + n);
-            Texture2D tex = mergeTexture(back1, front1);
-            item2.GetComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+            Texture back = fruit.GetComponent<SpriteRenderer>().sprite.texture;
+            Texture front = Resources.Load<Texture>("Image/number/" + n);
+            Texture2D tex = mergeTexture(back, front);
+            fruit.GetComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 
-            item2.name = item.name + "_" + n;
+            fruit.name = item.name + "_" + n;
         }
 
         float xMin = fruitRoot.parent.Find("posLeft").localPosition.x;
         float xMax = fruitRoot.parent.Find("posRight").localPosition.x;
         Vector3 ranpos = fruitRoot.parent.Find("posLeft").localPosition;
         ranpos = new Vector3(Random.Range(xMin, xMax), ranpos.y, ranpos.z);
-        item2.localPosition = ranpos;
+        fruit.localPosition = ranpos;
 
         int xspeed;
         // Fruits spawned right of centre drift left and the rest drift right. Integer ranges
@@ -509,7 +508,7 @@ public class FruitCut : MonoBehaviour
         {
             xspeed = Random.Range(1, 3);
         }
-        item2.GetComponent<Rigidbody2D>().velocity = new Vector2(xspeed, Random.Range(6, 8));
+        fruit.GetComponent<Rigidbody2D>().velocity = new Vector2(xspeed, Random.Range(6, 8));
 
         AudioPlayer.Instance.PlaySound("spray_sound");
     }

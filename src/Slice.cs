@@ -96,11 +96,11 @@ public class Slice : MonoBehaviour
         // The rectangle is widened by eps on every side so crossings that sit exactly on an edge
         // or corner survive float rounding. A line through a corner crosses two edges there; that
         // crossing is kept once.
-        Rect r111 = new Rect(left - eps, bottom - eps, w + eps * 2, h + eps * 2);
+        Rect bounds = new Rect(left - eps, bottom - eps, w + eps * 2, h + eps * 2);
         for (int i = 0; i < points.Count; i++)
         {
             Debug.Log("points[i]: " + points[i].ToString());
-            if (r111.Contains(points[i]) && !pointsInRect.Exists(p => Vector3.Distance(p, points[i]) < eps))
+            if (bounds.Contains(points[i]) && !pointsInRect.Exists(p => Vector3.Distance(p, points[i]) < eps))
             {
                 pointsInRect.Add(points[i]);
             }
@@ -149,15 +149,13 @@ public class Slice : MonoBehaviour
         for (int i = 0; i < pointsInRect.Count; i++)
         {
             Debug.Log("pointsInRect[i]: " + pointsInRect[i].ToString());
-            Vector3 v = pointsInRect[i];
-            sliceInPoint.Add(v);
+            sliceInPoint.Add(pointsInRect[i]);
         }
         List<Vector3> sliceOutPoint = new List<Vector3>();
         for (int i = 0; i < pointsOutRect.Count; i++)
         {
             Debug.Log("pointsOutRect[i]: " + pointsOutRect[i].ToString());
-            Vector3 v = pointsOutRect[i];
-            sliceOutPoint.Add(v);
+            sliceOutPoint.Add(pointsOutRect[i]);
         }
 
         Vector3 leftTop = new Vector3(left, top, 0);
@@ -309,9 +307,9 @@ public class Slice : MonoBehaviour
         meshFilter2.mesh = mesh2;
     }
 
-    Slice.IntersectPlace GetPlace(Rect rect, Vector3 p1, Vector3 p2)
+    IntersectPlace GetPlace(Rect rect, Vector3 p1, Vector3 p2)
     {
-        Slice.IntersectPlace place = IntersectPlace.eRightBottom;
+        IntersectPlace place = IntersectPlace.eRightBottom;
         return place;
     }
 }
