@@ -13,7 +13,6 @@ public class learnTwentyC : MonoBehaviour {
 	Vector2 firstPos = Vector2.zero;
 	Vector2 tempPos = Vector2.zero;
 	int completeNum;
-    static TweenCallback dx;
     // Use this for initialization
     void Start () {
 		AudioPlayer.Instance.PlayBgMusic (GameData.instance.GetRandomBGmusic());
@@ -62,8 +61,8 @@ public class learnTwentyC : MonoBehaviour {
 			if (Input.GetMouseButtonUp (0) && currentTrans != null) {
 				if (currentTrans.name == "coin") {
 					if (Vector3.Distance (currentTrans.position, machineTrans.Find ("mask/open").position) < 2.5f) {
-						Vector3 wordMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-						UIManager.instance.ShowParticle3D(null,new Vector3(wordMousePos.x,wordMousePos.y,90),"Particle/Prefab/smallboomstar");
+						Vector3 worldMousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+						UIManager.instance.ShowParticle3D(null,new Vector3(worldMousePos.x,worldMousePos.y,90),"Particle/Prefab/smallboomstar");
 						drgonTrans.Find ("drgon/Animation").GetComponent<Bones2D.Armature> ().animator.CrossFade ("happy", 0.01f);
 
 					// Input stays locked while the coin flies to its slot, so a second coin can't

@@ -166,8 +166,8 @@ public class learneightyC : MonoBehaviour {
 				// otherwise it goes back to the tray.
 				if(Vector3.Distance(currentTrans.position, machineTrans.Find("target").position) < 2)
 				{
-					Vector3 tempPos = machineTrans.Find("target").position;
-					UIManager.instance.ShowParticle3D(null, new Vector3(tempPos.x, tempPos.y, 90), "Particle/Prefab/smallboomstar");
+					Vector3 targetPos = machineTrans.Find("target").position;
+					UIManager.instance.ShowParticle3D(null, new Vector3(targetPos.x, targetPos.y, 90), "Particle/Prefab/smallboomstar");
 					// Dragging stays off while the drop animation runs; it comes back on only when
 					// the next card has slid in, so a second card cannot be dropped meanwhile.
 					gameBegin = false;

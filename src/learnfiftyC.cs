@@ -178,22 +178,22 @@ public class learnfiftyC : MonoBehaviour
  
 
         List<int> allchoose = new List<int> { 1, 2, 3, 4, 5 };
-        List<string> ternum = new List<string>();
-        ternum.Add(allfruit[rightIndex]);
-        ternum.Add(allfruit[index2]);
-        ternum.Add(allfruit[index3]);
-        ternum.Add(allfruit[index4]);
+        List<string> tensFruit = new List<string>();
+        tensFruit.Add(allfruit[rightIndex]);
+        tensFruit.Add(allfruit[index2]);
+        tensFruit.Add(allfruit[index3]);
+        tensFruit.Add(allfruit[index4]);
        
         // The loop runs Count + 1 times. The first four fruits go into randomly chosen choice
         // slots, and the final pass fills the one remaining slot with allfruit[index5].
-        for (int i = 0; i <= ternum.Count; i++)
+        for (int i = 0; i <= tensFruit.Count; i++)
         {
-            if (i < ternum.Count)
+            if (i < tensFruit.Count)
             {
                 int index = Random.Range(0, allchoose.Count);
-                chooseUI.Find(allchoose[index].ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/tree/" + ternum[i]);
+                chooseUI.Find(allchoose[index].ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/tree/" + tensFruit[i]);
                 chooseUI.Find(allchoose[index].ToString()).GetComponent<Image>().SetNativeSize();
-                chooseUI.Find(allchoose[index].ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "3_choose/full/" + ternum[i]);
+                chooseUI.Find(allchoose[index].ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "3_choose/full/" + tensFruit[i]);
                 chooseUI.Find(allchoose[index].ToString() + "/main").GetComponent<Image>().SetNativeSize();
                 // Removing the used slot number keeps each choice slot from being assigned twice.
                 allchoose.Remove(allchoose[index]);
@@ -210,7 +210,7 @@ public class learnfiftyC : MonoBehaviour
         }
         
         // The int overload of Random.Range excludes its upper bound, so rightPart is 1..4 and
-        // wagon 5 always gets one of the ternum fruits.
+        // wagon 5 always gets one of the tensFruit entries.
         int rightPart = Random.Range(1, 5);
         for (int val = 1; val < 6; val++)
         {
@@ -227,12 +227,12 @@ public class learnfiftyC : MonoBehaviour
             }
             else
             {
-                // Each of the four remaining wagons draws a fruit from ternum without replacement,
-                // so every ternum fruit appears on exactly one wagon.
-                int index = Random.Range(0, ternum.Count);
-                trainTrans.Find(val.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/full/" + ternum[index] + "_y");
-                trainTrans.Find(val.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/full/" + ternum[index]);
-                ternum.Remove(ternum[index]);
+                // Each of the four remaining wagons draws a fruit from tensFruit without replacement,
+                // so every fruit in tensFruit appears on exactly one wagon.
+                int index = Random.Range(0, tensFruit.Count);
+                trainTrans.Find(val.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/full/" + tensFruit[index] + "_y");
+                trainTrans.Find(val.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_complete/full/" + tensFruit[index]);
+                tensFruit.Remove(tensFruit[index]);
             }
             trainTrans.Find(val.ToString()).GetComponent<Image>().SetNativeSize();
             trainTrans.Find(val.ToString() + "/main").GetComponent<Image>().SetNativeSize();

@@ -127,7 +127,7 @@ public class learnfourtyC : MonoBehaviour {
     /// 生成题目
     /// </summary>
     void GenerateGame() {
-        List<string> allNum = new List<string>() { "icecream", "cake", "juice", "milk", "doughnut", "frenchfries", "chocolate", "hamburg", "cookie", "lollipop" };
+        List<string> foodNames = new List<string>() { "icecream", "cake", "juice", "milk", "doughnut", "frenchfries", "chocolate", "hamburg", "cookie", "lollipop" };
         rightNum = GameData.instance.GetGameNumber();
         // Index of the first snack, so it only stays inside the ten-item list when the game number
         // is between 31 and 40; for 34 the cards use indices 3, 4, 5, 6.
@@ -139,11 +139,11 @@ public class learnfourtyC : MonoBehaviour {
         //生成顺序
         List<int> completeList = new List<int>() { 1, 2, 3, 4 };
         //生成完整牌
-        List<string> currentNum = new List<string>() { allNum[firRight], allNum[secRight], allNum[thRight] };
+        List<string> currentFood = new List<string>() { foodNames[firRight], foodNames[secRight], foodNames[thRight] };
         for (int i = 1; i < 4; i++) {
-            carTrans.Find("main/" + i.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_choose/full/" + currentNum[i - 1]);
+            carTrans.Find("main/" + i.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_choose/full/" + currentFood[i - 1]);
         }
-        carTrans.Find("main/4").GetComponent<Image>().sprite=Resources.Load<Sprite>(Texpath + "2_choose/" + allNum[frtRight]);
+        carTrans.Find("main/4").GetComponent<Image>().sprite=Resources.Load<Sprite>(Texpath + "2_choose/" + foodNames[frtRight]);
         //生成桌子上的牌（一个半牌，3个完整牌）
         int randomCompleteIndex = UnityEngine.Random.Range(1, 5);
         for (int j = 1; j < 5; j++)
@@ -151,16 +151,16 @@ public class learnfourtyC : MonoBehaviour {
             if (j == randomCompleteIndex)
             {
                 partNum = j;
-                deskTrans.Find(j.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_complete/part/"+allNum[frtRight] + "_y");
-                deskTrans.Find(j.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/part/"+allNum[frtRight]);
+                deskTrans.Find(j.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_complete/part/"+foodNames[frtRight] + "_y");
+                deskTrans.Find(j.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/part/"+foodNames[frtRight]);
             }
             else {
                 // Each pick is removed afterwards, so every full snack lands on exactly one of the
                 // three non-part desk slots.
-                int randomIndex = UnityEngine.Random.Range(0, currentNum.Count);
-                deskTrans.Find(j.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/full/" + currentNum[randomIndex] + "_y");
-                deskTrans.Find(j.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/full/" + currentNum[randomIndex]);
-                currentNum.Remove(currentNum[randomIndex]);
+                int randomIndex = UnityEngine.Random.Range(0, currentFood.Count);
+                deskTrans.Find(j.ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/full/" + currentFood[randomIndex] + "_y");
+                deskTrans.Find(j.ToString() + "/main").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_complete/full/" + currentFood[randomIndex]);
+                currentFood.Remove(currentFood[randomIndex]);
             }
             deskTrans.Find(j.ToString()).GetComponent<Image>().SetNativeSize();
             deskTrans.Find(j.ToString() + "/main").GetComponent<Image>().SetNativeSize();

@@ -131,15 +131,15 @@ public class learnninetyC : MonoBehaviour {
 					{
 						if(Vector3.Distance(currentTrans.position,machineTrans.Find("food").position)<2)
 						{
-							Vector3 btn_machine_pos = machineTrans.Find("food").position;
-							UIManager.instance.ShowParticle3D(null,new Vector3(btn_machine_pos.x,btn_machine_pos.y,90),"Particle/Prefab/smallboomstar");
+							Vector3 foodPos = machineTrans.Find("food").position;
+							UIManager.instance.ShowParticle3D(null,new Vector3(foodPos.x,foodPos.y,90),"Particle/Prefab/smallboomstar");
 							// Input is locked until the tween finishes and either the next option
 							// slides in or the machine button is enabled; this stops a second drag
 							// during the move.
 							gameBegin = false;
 							AudioPlayer.Instance.PlaySound(GameData.instance.GetRandomSuccedVoice());
 							drgonTrans.Find("drgon/Animation").GetComponent<Armature>().animator.CrossFade("happy",0.01f);
-							Vector3 tempPos = Vector3.zero;
+							Vector3 targetPos = Vector3.zero;
 							// Slot 9 carries the partial amount: for rightNum 90 it counts as
 							// another ten and goes to the next target, otherwise it plays the
 							// remainder above 80 and always goes to target 10.
@@ -152,24 +152,24 @@ public class learnninetyC : MonoBehaviour {
 									// with eight slots of ten plus slot 9 as the tenth, N reaches
 									// at most 9 here before target 10 is used.
 									completefood++;
-									tempPos = machineTrans.Find("food/target/"+completefood.ToString()).position;
+									targetPos = machineTrans.Find("food/target/"+completefood.ToString()).position;
 									AudioPlayer.Instance.PlayVoice("10",string.Empty);
 								}
 								else
 								{
 									// Example: rightNum 84 plays voice "4".
 									AudioPlayer.Instance.PlayVoice((rightNum-80).ToString(),string.Empty);
-									tempPos = machineTrans.Find("food/target/10").position;
+									targetPos = machineTrans.Find("food/target/10").position;
 								}
 							}
 							else
 							{
 								completefood++;
 								AudioPlayer.Instance.PlayVoice("10",string.Empty);
-								tempPos = machineTrans.Find("food/target/"+completefood.ToString()).position;
+								targetPos = machineTrans.Find("food/target/"+completefood.ToString()).position;
 							}
 							currentTrans.DOScale(0.3f,0.5f);
-							currentTrans.DOMove(tempPos,0.5f).SetEase(Ease.OutExpo).OnComplete(delegate{
+							currentTrans.DOMove(targetPos,0.5f).SetEase(Ease.OutExpo).OnComplete(delegate{
 								currentTrans.SetParent(machineTrans.Find("food/target"));
 								// A placed piece can't be picked up and counted again.
 								currentTrans.GetComponent<BoxCollider2D>().enabled = false;
@@ -199,12 +199,9 @@ public class learnninetyC : MonoBehaviour {
 								}
 								else
 								{
-									// This local hides the rightNum field, so the spoken and
-									// displayed target number is not changed here; it only indexes
-									// completeNum.
-									int rightNum = Random.Range(0,completeNum.Count);
-									chooseUI.Find("main/"+completeNum[rightNum].ToString()).gameObject.SetActive(true);
-									completeNum.Remove(completeNum[rightNum]);
+									int randomIndex = Random.Range(0,completeNum.Count);
+									chooseUI.Find("main/"+completeNum[randomIndex].ToString()).gameObject.SetActive(true);
+									completeNum.Remove(completeNum[randomIndex]);
 									chooseUI.GetComponent<RectTransform>().DOAnchorPosY(105,1f).OnComplete(delegate{
 										drgonTrans.Find("drgon/Animation").GetComponent<Armature>().animator.CrossFade("wait",0.01f);
 										gameBegin = true;
@@ -235,40 +232,40 @@ public class learnninetyC : MonoBehaviour {
 	void GenerateGame()		//游戏初始化
 	{
 		List<string> foodList = new List<string>{"milk","cream","flour","water","chocolate","egg"};		//装置
-		List<string> numCreamList = new List<string>{"strawberry","banana","apple","kiwi","grape",
+		List<string> creamNames = new List<string>{"strawberry","banana","apple","kiwi","grape",
 		"orange","cherry","blueberry","mango","peach"};		//奶油
 		rightNum = GameData.instance.GetGameNumber();	//显示当前家出现的需求
 		this.transform.Find("demand/txt_num").GetComponent<Text>().text = rightNum.ToString();	//需求
-		// rightNum is expected in 81..90, giving creamnum 0..9; outside that range numCreamList
+		// rightNum is expected in 81..90, giving creamnum 0..9; outside that range creamNames
 		// indexing throws. Example: rightNum 85 gives creamnum 4, nextNum 5, nextNum1 6.
 		int creamnum = rightNum-81;
 		int nextNum = (creamnum+1)%10;
 		int nextNum1 = (creamnum+2)%10;
-		List<string> creamNum = new List<string>();
-		creamNum.Add(numCreamList[creamnum]);
-		creamNum.Add(numCreamList[nextNum]);
+		List<string> fullCream = new List<string>();
+		fullCream.Add(creamNames[creamnum]);
+		fullCream.Add(creamNames[nextNum]);
 		for(int i=0;i<foodList.Count;i++)	//选项生成
 		{
 			chooseUI.Find("main/"+(i+1).ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_choose/full/"+foodList[i]);
 			chooseUI.Find("main/"+(i+1).ToString()).GetComponent<Image>().SetNativeSize();
 		}
-		// Loop runs creamNum.Count+1 times, so slots 7, 8 and 9 are filled; the last slot uses the
+		// Loop runs fullCream.Count+1 times, so slots 7, 8 and 9 are filled; the last slot uses the
 		// non-"full" sprite of the fruit two steps ahead.
-		for(int i=0;i<=creamNum.Count;i++)
+		for(int i=0;i<=fullCream.Count;i++)
 		{
-			if(i<creamNum.Count)
+			if(i<fullCream.Count)
 			{
-				chooseUI.Find("main/"+(i+7).ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_choose/full/"+creamNum[i]);
+				chooseUI.Find("main/"+(i+7).ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_choose/full/"+fullCream[i]);
 			}
 			else
 			{
-				chooseUI.Find("main/"+(i+7).ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_choose/"+numCreamList[nextNum1]);
+				chooseUI.Find("main/"+(i+7).ToString()).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"1_choose/"+creamNames[nextNum1]);
 			}
 			chooseUI.Find("main/"+(i+7).ToString()).GetComponent<Image>().SetNativeSize();
 		}
 		// The baked cake sprite follows the same fruit as slot 9. For rightNum 90, creamnum 9
 		// wraps nextNum1 to 1.
-		machineTrans.Find("cake").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"2_cake/"+numCreamList[nextNum1]+"_cake");//产出蛋糕样式
+		machineTrans.Find("cake").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath+"2_cake/"+creamNames[nextNum1]+"_cake");//产出蛋糕样式
 		int randomIndex = Random.Range(0,completeNum.Count);
 		chooseUI.Find("main/"+completeNum[randomIndex].ToString()).gameObject.SetActive(true);
 		completeNum.Remove(completeNum[randomIndex]);		//随机出现题目

@@ -248,7 +248,7 @@ public class learnseventyC : MonoBehaviour
 
     void GenerateGame()
     { 
-        List<string> num = new List<string>() { "strawberry", "banana", "apple", "kiwi", "grape", "orange", "cherry", "blueberry", "mango", "peach" };
+        List<string> fruitNames = new List<string>() { "strawberry", "banana", "apple", "kiwi", "grape", "orange", "cherry", "blueberry", "mango", "peach" };
         rightNum = GameData.instance.GetGameNumber();
         transform.Find("demand/txt_num").GetComponent<Text>().text = rightNum.ToString();
 
@@ -265,7 +265,7 @@ public class learnseventyC : MonoBehaviour
 
         // Pieces 1 to 6 get the full fruit images. n7 is the drink's fruit and is used for piece
         // 7, the juice and the glass garnish.
-        List<string> choosename = new List<string>() { num[n], num[n2], num[n3], num[n4], num[n5], num[n6] };
+        List<string> choosename = new List<string>() { fruitNames[n], fruitNames[n2], fruitNames[n3], fruitNames[n4], fruitNames[n5], fruitNames[n6] };
         
 
         // Runs seven times. The extra pass (i == 6) fills "main/7" from a different folder.
@@ -277,14 +277,14 @@ public class learnseventyC : MonoBehaviour
             }
             else
             {
-                chooseUI.Find("main/" + (i + 1)).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_choose/" + num[n7]);
+                chooseUI.Find("main/" + (i + 1)).GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "2_choose/" + fruitNames[n7]);
             }
             chooseUI.Find("main/" + (i + 1)).GetComponent<Image>().SetNativeSize();
         }
 
-        machineTrans.Find("glass/juice").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_juice/" + num[n7] + "_J");
+        machineTrans.Find("glass/juice").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "1_juice/" + fruitNames[n7] + "_J");
 
-        machineTrans.Find("glass/fruit").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "3_fruit/" + num[n7] + "_Z");
+        machineTrans.Find("glass/fruit").GetComponent<Image>().sprite = Resources.Load<Sprite>(Texpath + "3_fruit/" + fruitNames[n7] + "_Z");
         machineTrans.Find("glass/fruit").GetComponent<Image>().SetNativeSize();
 
         // Reveals the first piece. The rest come one per successful drop in Update.

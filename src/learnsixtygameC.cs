@@ -52,10 +52,10 @@ public class learnsixtygameC : MonoBehaviour {
 
         // Keep the prefab's own local position, since SetParent would otherwise change the
         // position it ends up with.
-        Vector3 temps = drgon.transform.localPosition;
+        Vector3 localPos = drgon.transform.localPosition;
         drgon.transform.SetParent(carTrans);
         drgon.transform.localScale = Vector3.one;
-        drgon.transform.localPosition = temps;
+        drgon.transform.localPosition = localPos;
 
         AudioPlayer.Instance.PlayBgMusic(GameData.instance.GetRandomBGmusic());
         AudioPlayer.Instance.PlayMusic("roller_sound1", 1, true);
@@ -73,13 +73,13 @@ public class learnsixtygameC : MonoBehaviour {
         {
             if (Input.GetMouseButtonDown(0))
             {
-                RaycastHit2D pBox = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-                if (pBox.collider != null && pBox.collider.gameObject.tag == "Drag")
+                RaycastHit2D hit2d = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                if (hit2d.collider != null && hit2d.collider.gameObject.tag == "Drag")
                 {
                     AudioPlayer.Instance.PlayUIButtonSound();
-                    currentTrans = pBox.collider.transform;
+                    currentTrans = hit2d.collider.transform;
                     parentTrans = currentTrans.parent;
-                    firstPos = pBox.collider.transform.localPosition;
+                    firstPos = hit2d.collider.transform.localPosition;
                     // Raise the piece above the others while it is dragged; on a wrong drop it
                     // goes back to 15.
                     currentTrans.GetComponent<SpriteRenderer>().sortingOrder = 100;
@@ -116,8 +116,8 @@ public class learnsixtygameC : MonoBehaviour {
                     }
 
 
-                    Vector3 f = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    UIManager.instance.ShowParticle3D(null, new Vector3(f.x, f.y, 0),"Particle/Prefab/smallboomstar");
+                    Vector3 playPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    UIManager.instance.ShowParticle3D(null, new Vector3(playPos.x, playPos.y, 0),"Particle/Prefab/smallboomstar");
                     AudioPlayer.Instance.PlaySound(GameData.instance.GetRandomSuccedVoice());
 
                     gameBegin = false;
@@ -185,10 +185,10 @@ public class learnsixtygameC : MonoBehaviour {
 		for (int i = 0; i <= Lefttemp.Count; i++) {
 			if(i<Lefttemp.Count)
 			{
-			carTrans.Find("main/"+ (i+1).ToString()).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+3+"_choose/full/"+Lefttemp[i]);
+			carTrans.Find("main/"+ (i+1).ToString()).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+"3_choose/full/"+Lefttemp[i]);
 			}else if(i==Lefttemp.Count)
 			{
-                carTrans.Find("main/" + (i + 1).ToString()).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath + 3 + "_choose/" + ListVege[left5num]);
+                carTrans.Find("main/" + (i + 1).ToString()).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath + "3_choose/" + ListVege[left5num]);
             }
 		}
 
@@ -200,8 +200,8 @@ public class learnsixtygameC : MonoBehaviour {
 			{
 				partNum=i;
 				
-				ferrisTrans.Find("bg/"+i.ToString()+"/shadow").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+2+"_complete/part/"+ListVege[left5num]+"_y");
-				ferrisTrans.Find("bg/"+i.ToString()+"/shadow/main").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+2+"_complete/part/"+ListVege[left5num]);
+				ferrisTrans.Find("bg/"+i.ToString()+"/shadow").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+"2_complete/part/"+ListVege[left5num]+"_y");
+				ferrisTrans.Find("bg/"+i.ToString()+"/shadow/main").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+"2_complete/part/"+ListVege[left5num]);
 
                 ferrisTrans.Find("bg/light/"+i.ToString()).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+"1_light/"+(rightNum-50).ToString()+"y");
                 ferrisTrans.Find("bg/light/" + i.ToString() + "/main").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath + "1_light/" + (rightNum - 50).ToString() + "d");
@@ -211,8 +211,8 @@ public class learnsixtygameC : MonoBehaviour {
 				// The other five seats draw the five full vegetables without repeats, because each
 				// one is removed once it has been used.
 				int temp =UnityEngine.Random.Range (0, Lefttemp.Count);
-                ferrisTrans.Find("bg/"+i.ToString()+"/shadow").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+2+"_complete/full/" + Lefttemp[temp]+"_y");
-                ferrisTrans.Find("bg/"+i.ToString()+"/shadow/main").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (Texpath+2+"_complete/full/"+Lefttemp[temp]);
+                ferrisTrans.Find("bg/"+i.ToString()+"/shadow").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(Texpath+"2_complete/full/" + Lefttemp[temp]+"_y");
+                ferrisTrans.Find("bg/"+i.ToString()+"/shadow/main").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> (Texpath+"2_complete/full/"+Lefttemp[temp]);
                 Lefttemp.Remove(Lefttemp[temp]);
 			}
 
@@ -239,17 +239,17 @@ public class learnsixtygameC : MonoBehaviour {
 
 	Transform  CheckGameSucceed()
 	{
-		Dictionary<int,float> testDic= new Dictionary<int, float>();
+		Dictionary<int,float> disDic= new Dictionary<int, float>();
 		for(int i=1;i<7;i++)
 		{
 			// Checks the distance from the dropped piece to all six seats; the nearest seat wins
 			// if it is under 1.5 world units.
 			float tempdistance = Vector3.Distance(currentTrans.position,ferrisTrans.Find("bg/"+i.ToString()).position);
-			testDic.Add(i,tempdistance);
+			disDic.Add(i,tempdistance);
 			
 		}
 
-		Dictionary<int,float> final =    testDic.OrderBy(x=> x.Value).ToDictionary(x=> x.Key, x=> x.Value);
+		Dictionary<int,float> final =    disDic.OrderBy(x=> x.Value).ToDictionary(x=> x.Key, x=> x.Value);
 
         KeyValuePair<int, float> finalclose = final.First();
 		if(finalclose.Value<1.5f)
@@ -325,11 +325,11 @@ public class learnsixtygameC : MonoBehaviour {
             // The car jumps back to its start position and the path runs it into the collider
             // again.
             carTrans.position = carPos;
-            int test = UnityEngine.Random.Range(0, completeNum.Count);
+            int randomIndex = UnityEngine.Random.Range(0, completeNum.Count);
 
-            Debug.Log(completeNum[test]);
-            carTrans.Find ("main/"+completeNum[test].ToString()).gameObject.SetActive (true);
-			completeNum.Remove (completeNum[test]);
+            Debug.Log(completeNum[randomIndex]);
+            carTrans.Find ("main/"+completeNum[randomIndex].ToString()).gameObject.SetActive (true);
+			completeNum.Remove (completeNum[randomIndex]);
 
 			carCollider.gameObject.SetActive (true);
 		}
@@ -339,7 +339,7 @@ public class learnsixtygameC : MonoBehaviour {
 	{
         AudioPlayer.Instance.PlayUIButtonSound();
 
-        UnityEngine.SceneManagement.SceneManager.LoadScene("choosenumber");
+        SceneManager.LoadScene("choosenumber");
     }
 	public void PlayNumSound(Button button)
 	{
