@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour {
                 if (!GameObject.Find("Canvas/RelaxPage"))
                 {
                     relaxG = Resources.Load("UIPrefab/RelaxPage") as GameObject;
-                    relaxG = GameObject.Instantiate(relaxG, Vector3.zero, Quaternion.identity) as GameObject;
+                    relaxG = GameObject.Instantiate(relaxG, Vector3.zero, Quaternion.identity);
                     relaxG.name = "RelaxPage";
                     relaxG.transform.SetParent(GameObject.Find("Canvas").transform);
                     relaxG.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
@@ -131,9 +131,9 @@ public class GameManager : MonoBehaviour {
         if(focus)
         {
 
-            System.DateTime a;
+            System.DateTime lastTime;
             // With no stored time, or one that cannot be parsed, nothing is done.
-            if(!(System.DateTime.TryParse(PlayerPrefs.GetString("intervalTime"), out a)))
+            if(!(System.DateTime.TryParse(PlayerPrefs.GetString("intervalTime"), out lastTime)))
             {
                 return;
             }

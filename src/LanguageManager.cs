@@ -32,9 +32,9 @@ public class LanguageManager
 
     public void LoadLanguage()
     {
-        TextAsset jsonText = (TextAsset)Resources.Load<TextAsset>("Language/UI_Language");
+        TextAsset jsonText = Resources.Load<TextAsset>("Language/UI_Language");
 
-        UIjd = LitJson.JsonMapper.ToObject(jsonText.text);
+        UIjd = JsonMapper.ToObject(jsonText.text);
         SetInitializeLanguage();
     }
     public void setLangeuage(string country)

@@ -35,7 +35,7 @@ public class Tipmanager {
 
 	public void ShowMoveTip (Vector3 from, Vector3 to)
 	{
-		GameObject tip = Object.Instantiate (Resources.Load ("UIPrefab/moveTip") as GameObject, from, Quaternion.identity) as GameObject;
+		GameObject tip = Object.Instantiate (Resources.Load ("UIPrefab/moveTip") as GameObject, from, Quaternion.identity);
 		tip.transform.DOMove (to, 1.5f).OnComplete (() => Object.Destroy (tip));
 	}
 }

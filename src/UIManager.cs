@@ -90,7 +90,7 @@ public class UIManager {
 	/// </summary>
 	public void ShowParticle3D (Transform parent, Vector3 position, string path)
 	{
-		GameObject go = Object.Instantiate (Resources.Load (path) as GameObject, position, Quaternion.identity) as GameObject;
+		GameObject go = Object.Instantiate (Resources.Load (path) as GameObject, position, Quaternion.identity);
 		if (parent != null) {
 			go.transform.SetParent (parent);
 		}

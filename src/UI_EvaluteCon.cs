@@ -8,7 +8,7 @@ public class UI_EvaluteCon : MonoBehaviour
     {
 		// Subscribed in Start and removed in OnDestroy; a new delegate wrapping the same method
 		// still unsubscribes, because delegates compare by target and method.
-		PluginManager.Instance.OnRateusSuccedEvent += new System.Action(RateSucceed);
+		PluginManager.Instance.OnRateusSuccedEvent += RateSucceed;
     }
 	
 	public void YesBtnClcik(UnityEngine.UI.Button button)
@@ -33,6 +33,6 @@ public class UI_EvaluteCon : MonoBehaviour
 
 	void OnDestroy()
 	{
-		PluginManager.Instance.OnRateusSuccedEvent -= new System.Action(RateSucceed);
+		PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
 	}
 }

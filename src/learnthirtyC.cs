@@ -27,7 +27,7 @@ public class learnthirtyC : MonoBehaviour {
 			
 		
 		if (Input.GetMouseButtonDown (0)) {
-			RaycastHit2D hit = Physics2D.Raycast ((Vector2)Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
+			RaycastHit2D hit = Physics2D.Raycast (Camera.main.ScreenToWorldPoint (Input.mousePosition), Vector2.zero);
 
 			// Only colliders tagged "Drag" start a drag; the card is reparented to this object so
 			// it is not clipped or laid out by chooseUI while moving.
