@@ -83,7 +83,7 @@ public class NumberNameM  {
 	/// </summary>
 	public string GetTensSoundName(int tempNum)
 	{
-		int nums = tempNum/10;
+		int tens = tempNum/10;
 		if(tempNum>10&&tempNum<21)
 		{
 			switch(tempNum)
@@ -113,7 +113,7 @@ public class NumberNameM  {
 			}
 				
 		}
-		switch(nums)
+		switch(tens)
 		{
 		case 1:
 			return "ten";
@@ -154,12 +154,12 @@ public class NumberNameM  {
 	/// </summary>
 	public string GetOnesSoundName(int temp)
 	{
-		int testnum2 = temp%10;
+		int ones = temp%10;
 		if(temp==10)
 		{
 			return "ten";
 		}
-		switch(testnum2)
+		switch(ones)
 		{
 
 		case 1:

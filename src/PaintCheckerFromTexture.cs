@@ -37,10 +37,10 @@ public class PaintCheckerFromTexture : MonoBehaviour
         {
             eatEffect.gameObject.SetActive(false);
         }
-        string RexEat = GameData.instance.GetDrgonName() + "Eat";
+        string eatName = GameData.instance.GetDrgonName() + "Eat";
         // Only the child named after the chosen dragon plus "Eat" is shown. An empty or unknown
         // name finds no child.
-        bear.Find(RexEat).gameObject.SetActive(true);
+        bear.Find(eatName).gameObject.SetActive(true);
         bear.localScale = new Vector3(scaleX, 1f, 1f);
     }
 
@@ -103,8 +103,7 @@ public class PaintCheckerFromTexture : MonoBehaviour
 
     public void ShowBear()
     {
-        Transform keyPoint = start;
-        bear.position = keyPoint.position;
+        bear.position = start.position;
         bear.GetComponent<SpriteDrag>().ResetCachePosition();
         bear.localScale = new Vector3(scaleX, 1f, 1f);
         bear.gameObject.SetActive(true);
@@ -225,8 +224,8 @@ public class PaintCheckerFromTexture : MonoBehaviour
     public void OnBeginDrag(SpriteDrag spriteDrag)
     {
         Debug.Log("OnBeginDrag: " + spriteDrag.name);
-        string RexEat = GameData.instance.GetDrgonName()+"Eat";
-        bear.GetComponentInChildren<Animator>().CrossFade(RexEat, 0.01f);
+        string eatName = GameData.instance.GetDrgonName()+"Eat";
+        bear.GetComponentInChildren<Animator>().CrossFade(eatName, 0.01f);
         bear.GetComponentInChildren<Particle2DSystem>().Play();
 
     }
